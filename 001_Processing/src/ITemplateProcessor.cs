@@ -1,0 +1,8 @@
+using LorvoNo.MonoReport.Processing;
+
+/// <summary>
+/// Implemented by the engine wrappers that TemplateProcessor creates by reflection.
+/// </summary>
+internal interface ITemplateProcessor {
+	void Process2(ProcessingOptions options);
+}

@@ -1,0 +1,176 @@
+using System;
+using Microsoft.Office.Interop.Excel;
+using Excel = Microsoft.Office.Interop.Excel;
+using LorvoNo.MonoReport.Processing;
+using log4net;
+
+/// <summary>
+/// Флиппинг
+/// </summary>
+internal sealed class SpreadsheetTemplateParser : TemplateRegionParser<unoidl.com.sun.star.sheet.XSpreadsheet, SheetRange>
+{
+    private static readonly ILog _logger =
+        LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+
+    protected override ReportBlock<unoidl.com.sun.star.sheet.XSpreadsheet, SheetRange> CreateParsedTemplateRegion(
+        TemplateSheet<unoidl.com.sun.star.sheet.XSpreadsheet, SheetRange> template, string ancestorName,
+        int? partIndex, int regionId)
+    {
+        return new SheetRegionClone(template, ancestorName,
+            partIndex, regionId);
+    }
+
+    #region Methods
+
+    internal SheetTrimmer ParseSheetTemplate(unoidl.com.sun.star.sheet.XSpreadsheet xSpreadsheet, ProcessingOptions options)
+    {
+        if (xSpreadsheet == null) return null;
+
+        string printAreasName = null;
+        unoidl.com.sun.star.table.CellRangeAddress printAreas = null;
+
+        unoidl.com.sun.star.table.CellRangeAddress[] arrayPrintAreas = ((unoidl.com.sun.star.sheet.XPrintAreas)xSpreadsheet).getPrintAreas();
+
+        if ((arrayPrintAreas != null) && (arrayPrintAreas.Length > 0))
+        {
+            printAreas = arrayPrintAreas[0];
+            printAreasName = OfficeBridge.ToRangeAddressString(printAreas);
+        }
+
+        if (printAreas == null || string.IsNullOrEmpty(printAreasName)) return null;
+
+        if (_logger.IsDebugEnabled) _logger.Debug("Процессинг листа: " + printAreas.Sheet + ", диапазон " + printAreasName);
+
+        unoidl.com.sun.star.table.XCellRange cr = ((unoidl.com.sun.star.table.XCellRange)xSpreadsheet).getCellRangeByName(printAreasName);
+
+        SheetTrimmer newObject = new SheetTrimmer(xSpreadsheet);
+        SheetRange arange = new SheetRange(xSpreadsheet);
+        newObject.SetRegion(arange);
+
+        arange.SetRange(cr);
+
+        newObject.SetColumnOffset(printAreas.EndColumn - printAreas.StartColumn + 1);
+        newObject.SetRowCount(printAreas.EndRow - printAreas.StartRow + 1);
+        newObject.SetStartColumn(printAreas.StartColumn);
+        newObject.SetStartRow(printAreas.StartRow);
+
+        SheetTrimmer ais = newObject;
+
+        SheetRange columnHeader;
+        SheetRange rowHeader;
+
+        if ((ais.GetStartRow() > 0) && (null != (columnHeader = BuildColumnHeader(xSpreadsheet, printAreas))))
+        {
+            ais.SetColumnRegions(ParseColumnRegions(ais, GetRangeValues(columnHeader)));
+        }
+
+        if ((ais.GetStartColumn() > 0) && (null != (rowHeader = BuildRowHeader(xSpreadsheet, printAreas))))
+        {
+            ais.SetRowRegions(ParseRowRegions(ais, GetRangeValues(rowHeader)));
+        }
+
+        ais.ApplyRangeToColumnRegions(ais.GetRegion());
+
+        BindTableFields(ais, options);
+        ExpandTemplateRegions(ais, options);
+
+        ais.ApplyRangeToRowRegions(ais.GetRegion());
+
+        return ais;
+    }
+
+    private static SheetRange BuildColumnHeader(unoidl.com.sun.star.sheet.XSpreadsheet xSpreadsheet, unoidl.com.sun.star.table.CellRangeAddress printAreas)
+    {
+        unoidl.com.sun.star.table.CellRangeAddress columnHeaderAdr = new unoidl.com.sun.star.table.CellRangeAddress();
+        columnHeaderAdr.Sheet = printAreas.Sheet;
+        columnHeaderAdr.StartColumn = printAreas.StartColumn;
+        columnHeaderAdr.StartRow = 0;
+        columnHeaderAdr.EndColumn = printAreas.EndColumn;
+        columnHeaderAdr.EndRow = printAreas.StartRow - 1;
+
+        unoidl.com.sun.star.table.CellRangeAddress columnHeaderAdr2 = columnHeaderAdr;
+
+        if (_logger.IsDebugEnabled) _logger.Debug("Заголовок колонок: " + OfficeBridge.ToRangeAddressString(columnHeaderAdr2));
+
+        SheetRange columnHeader = new SheetRange(xSpreadsheet);
+        columnHeader.SetRange(((unoidl.com.sun.star.table.XCellRange)xSpreadsheet).getCellRangeByName(OfficeBridge.ToRangeAddressString(columnHeaderAdr2)));
+
+        return columnHeader;
+    }
+
+    private static SheetRange BuildRowHeader( unoidl.com.sun.star.sheet.XSpreadsheet xSpreadsheet, unoidl.com.sun.star.table.CellRangeAddress printAreas)
+    {
+        unoidl.com.sun.star.table.CellRangeAddress rowHeaderAdr = new unoidl.com.sun.star.table.CellRangeAddress();
+        rowHeaderAdr.Sheet = printAreas.Sheet;
+        rowHeaderAdr.StartColumn = 0;
+        rowHeaderAdr.StartRow = printAreas.StartRow;
+        rowHeaderAdr.EndColumn = printAreas.StartColumn - 1;
+        rowHeaderAdr.EndRow = printAreas.EndRow;
+
+        unoidl.com.sun.star.table.CellRangeAddress rowHeaderAdr2 = rowHeaderAdr;
+
+        if (_logger.IsDebugEnabled) _logger.Debug("Заголовок строк: " + OfficeBridge.ToRangeAddressString(rowHeaderAdr2));
+
+        SheetRange rowHeader = new SheetRange(xSpreadsheet);
+        rowHeader.SetRange(((unoidl.com.sun.star.table.XCellRange)xSpreadsheet).getCellRangeByName(OfficeBridge.ToRangeAddressString(rowHeaderAdr2)));
+
+        return rowHeader;
+    }
+
+    internal static object[,] GetRangeValues(SheetRange range)
+    {
+        if (range == null || range.GetRange() == null) return null;
+
+        unoidl.com.sun.star.table.CellRangeAddress cellRange = range.GetRangeAddress();
+
+        int m = cellRange.EndRow - cellRange.StartRow + 1;
+        int n = cellRange.EndColumn - cellRange.StartColumn + 1;
+        
+        object[,] values = new object[m, n];
+
+        uno.Any[][] dta = ((unoidl.com.sun.star.sheet.XCellRangeData)range.GetRange()).getDataArray();
+
+        if (dta != null)
+            for (int i = 0; i < m && i < dta.Length; i++)
+            {
+                uno.Any[] anyRows = dta[i];
+                if (anyRows != null)
+                    for (int j = 0; j < n && j < anyRows.Length; j++)
+                        values[i, j] = anyRows[j].Value;
+            }
+
+        return values;
+    }
+
+    protected override void CopyCrossColumnAndReplacePatterns(int correctColumn, ReportBlock<unoidl.com.sun.star.sheet.XSpreadsheet, SheetRange> src)
+    {
+        ReportBlock<unoidl.com.sun.star.sheet.XSpreadsheet, SheetRange> sra = src.CloneWithColumn();
+
+        if ((null != sra.GetFullRegion()) && (null != sra.GetFullRegion().GetMainRange()))
+        {
+            unoidl.com.sun.star.table.CellRangeAddress cellRange = sra.GetFullRegion().GetMainRange().GetRangeAddress();
+
+            if (null == cellRange) return;
+
+            int m = cellRange.EndRow - cellRange.StartRow + 1;
+
+            for (int i = 0; i < m; i++)
+            {
+                for (int j = 0; j < sra.GetTotalSpan(); j++)
+                {
+                    unoidl.com.sun.star.table.XCell curCell = sra.GetFullRegion().GetMainRange().GetRange().getCellByPosition(j, i);
+                    if (null == curCell || curCell.getType() == unoidl.com.sun.star.table.CellContentType.FORMULA) continue;
+
+                    string str = System.Convert.ToString(curCell.getFormula());
+
+                    if (TryRewriteTagValue(correctColumn, str, out str))
+                    {
+                        curCell.setFormula(str);
+                    }
+                }
+            }
+        }
+    }
+
+    #endregion
+}

@@ -1,0 +1,344 @@
+using System;
+using System.Data;
+using NUnit.Framework;
+using LorvoNo.Infrastructure.Utils.Context;
+using LorvoNo.Infrastructure.Utils.Formatters;
+using System.Globalization;
+
+namespace LorvoNo.Infrastructure.Utils.Tests
+{
+    /// <summary>
+    /// Every test here pins the exact output of FormatLibrary or a formatter class, so a change to
+    /// any formatter's output has to change these expected strings too.
+    /// </summary>
+    [TestFixture]
+    public class FormattersTest
+    {
+        [Test]
+        public void TestSSNFormatter()
+        {
+            // The phone pattern expects the digits to be masked as '#' rather than copied into the
+            // output.
+            string expected = "(###)###-####";
+            string formatString = "{0:phone}";
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, "5550100123"));
+            expected = String.Empty;
+            // DBNull and an empty string both format to an empty string rather than throwing. Most
+            // formatters below check the same pair.
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, DBNull.Value));
+            expected = String.Empty;
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, String.Empty));
+        }
+        [Test]
+        public void TestSignFormatter()
+        {
+            string expected = "(one)";
+            string formatString = "{0:sign}";
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, 1.1));
+            expected = "(negative)";
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, -1.1));
+            expected = "(empty)";
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, 0));
+            expected = "(negative)";
+            // The arguments in parentheses replace the default labels. A negative value still
+            // gives "(negative)" even though neither argument names it.
+            formatString = "{0:sign(zero;positive)}";
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, -1));
+            expected = "";
+            // With only one argument, a negative value gives an empty string and not the default
+            // label.
+            formatString = "{0:sign(negative)}";
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, -1));
+            expected = "(positive)";
+            formatString = "{0:sign(negative;positive)}";
+            // Zero takes the second argument here, while the default "{0:sign}" gives "(empty)"
+            // for zero.
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, 0));
+            expected = String.Empty;
+            formatString = "{0:sign}";
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, DBNull.Value));
+            expected = String.Empty;
+            formatString = "{0:sign}";
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, String.Empty));
+
+        }
+        [Test]
+        public void TestCurrencyFormatter()
+        {
+            // CurrencyFormatter is called directly rather than through FormatLibrary. The expected
+            // strings drop trailing zeros despite the "#0.00" pattern.
+            Assert.AreEqual("$ 1.1", CurrencyFormatter.Format("$ #0.00", 1.1));
+            Assert.AreEqual("-$ 1.1", CurrencyFormatter.Format("$ #0.00", -1.1));
+            // Zero keeps no digit before the separator.
+            Assert.AreEqual("$ .0", CurrencyFormatter.Format("$ #0.00", 0));
+            // A string that is not a number comes back unchanged.
+            Assert.AreEqual("1.00 p.", CurrencyFormatter.Format("$ #0.00", "1.00 p."));
+            Assert.AreEqual(String.Empty, CurrencyFormatter.Format("$ #0.00", null));
+            Assert.AreEqual(String.Empty, CurrencyFormatter.Format("$ #0.00", DBNull.Value));
+            Assert.AreEqual(String.Empty, CurrencyFormatter.Format("$ #0.00", String.Empty));
+        }
+        [Test]
+        public void TestBooleanFormatter()
+        {
+            string expected = "Yes";
+            string formatString = "{0:Yes/No}";
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, true));
+            expected = "No";
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, false));
+            expected = String.Empty;
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, DBNull.Value));
+            expected = String.Empty;
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, String.Empty));
+        }
+        [Test]
+        public void TestSpellingFormatter()
+        {
+            // The six asserts in this loop are identical and differ only in their message text.
+            // Each one requires only that the spelled-out text is not the plain digit string, so
+            // the exact wording is not checked. The loop makes 99,999 passes, which makes this
+            // test slow.
+            for (decimal i = 1; i < 100000; i++)
+            {
+                Assert.AreNotEqual(i.ToString(), FormatLibrary.Format("{0:spell}", i), "Спеллинг не отработал для число {0}, {1}", i, "начало диапазона");
+                Assert.AreNotEqual(i.ToString(), FormatLibrary.Format("{0:spell}", i), "Спеллинг не отработал для число {0}, {1}", i, "конец диапазона");
+                Assert.AreNotEqual(i.ToString(), FormatLibrary.Format("{0:spell}", i), "Спеллинг не отработал для число {0}, {1}", i, "первый десяток");
+                Assert.AreNotEqual(i.ToString(), FormatLibrary.Format("{0:spell}", i), "Спеллинг не отработал для число {0}, {1}", i, "десятки");
+                Assert.AreNotEqual(i.ToString(), FormatLibrary.Format("{0:spell}", i), "Спеллинг не отработал для число {0}, {1}", i, "сотни");
+                Assert.AreNotEqual(i.ToString(), FormatLibrary.Format("{0:spell}", i), "Спеллинг не отработал для число {0}, {1}", i, "тысячи");
+            }
+
+            Random rnd = new Random();
+
+            // The step is random, between 0.01 and 9.99, so each run checks different fractional
+            // values in the 5000–7000 range and a failure may not repeat.
+            for (decimal i = 5000; i < 7000; i+=rnd.Next(1,1000)/100m)
+            {
+                Assert.AreNotEqual(i.ToString(), FormatLibrary.Format("{0:spell}", i), "Спеллинг не отработал для число {0}, {1}", i, "десятки");
+                Assert.AreNotEqual(i.ToString(), FormatLibrary.Format("{0:spell}", i), "Спеллинг не отработал для число {0}, {1}", i, "начало диапазона");
+                Assert.AreNotEqual(i.ToString(), FormatLibrary.Format("{0:spell}", i), "Спеллинг не отработал для число {0}, {1}", i, "копейки");
+                Assert.AreNotEqual(i.ToString(), FormatLibrary.Format("{0:spell}", i), "Спеллинг не отработал для число {0}, {1}", i, "копейки с единичкой в подходящем месте");
+            }
+        }
+        [Test]
+        public void TestDateFormatter()
+        {
+            string expected = "00:00";
+
+            // Text after the second colon is the time pattern. DateTime.MaxValue is expected to
+            // print as "00:00" under every date prefix tested.
+            string formatString = @"{0:time:HH:mm}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, DateTime.MaxValue));
+            formatString = @"{0:-time:HH:mm}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, DateTime.MaxValue));
+
+            DateTime dtWithoutTime = new DateTime(2005, 12, 14);
+
+            // "-time" on a value with no time part prints the date alone as dd.MM.yyyy. This
+            // expected string is fixed, not built from the current culture.
+            expected = "14.12.2005";
+            formatString = @"{0:-time:HH:mm}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, dtWithoutTime));
+
+            // The expected value comes from the current culture's short date, so this check holds
+            // under any culture.
+            expected = string.Format("{0:d}", dtWithoutTime);
+
+            formatString = @"{0:time:HH:mm}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, dtWithoutTime));
+
+            expected = String.Empty;
+
+            formatString = @"{0:time:HH:mm}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, DBNull.Value));
+            formatString = @"{0:time:HH:mm}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, String.Empty));
+
+            expected = "00:00";
+
+            formatString = @"{0:non-time:HH:mm}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, DateTime.MaxValue));
+            formatString = @"{0:non-time}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, DateTime.MaxValue));
+
+            DateTime dtWithTime = new DateTime(2005, 12, 14, 12, 34, 56);
+
+            // Plain "time" on a value with a time part prints HH:mm:ss, fixed regardless of
+            // culture.
+            expected = "12:34:56";
+            formatString = @"{0:time}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, dtWithTime));
+
+            // "non-time" with a time part expects the culture's short time "t", not the given
+            // HH:mm pattern.
+            expected = string.Format("{0:t}", dtWithTime);
+
+            formatString = @"{0:non-time:HH:mm}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, dtWithTime));
+
+            expected = String.Empty;
+
+            formatString = @"{0:-time}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, DBNull.Value));
+            formatString = @"{0:-time}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, String.Empty));
+
+            expected = "00:00";
+
+            formatString = @"{0:-time:HH:mm}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, DateTime.MaxValue));
+            formatString = @"{0:-time}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, DateTime.MaxValue));
+
+            dtWithTime = new DateTime(2005, 12, 14, 12, 34, 56);
+
+            // "db" gives a sortable yyyy-MM-dd HH:mm:ss string that does not depend on culture.
+            expected = "2005-12-14 12:34:56";
+            formatString = @"{0:db}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, dtWithTime));
+
+            // "-time" with a time part expects the culture's general "g" format.
+            expected = string.Format("{0:g}", dtWithTime);
+
+            formatString = @"{0:-time:HH:mm}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, dtWithTime));
+
+            expected = String.Empty;
+
+            formatString = @"{0:db:time}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, DBNull.Value));
+            formatString = @"{0:db:time}";
+
+            Assert.AreEqual(expected, FormatLibrary.Format(formatString, String.Empty));
+        }
+        [Test]
+        public void TestNameFormatProcessor()
+        {
+            DataRowView rowView = GetDataRowView();
+
+            // There are three placeholders, each written as column, type and optional pattern. The
+            // row built by GetDataRowView has no Date column, yet the expected output contains
+            // 02.06.2005.
+            NameFormatProcessor processor = new NameFormatProcessor("{Id:int:001}-{Date:date:dd.MM.yyyy}-{Str:string}");
+
+            Assert.AreEqual(3, processor.NamesCount);
+            Assert.AreEqual("001-02.06.2005-Param", processor.Format(new DataRowContext(rowView)));
+        }
+
+        /// <summary>
+        /// This builds a single row with Str = "Param" and Id = 1. Only those two columns exist.
+        /// </summary>
+        private static DataRowView GetDataRowView()
+        {
+            DataSet dataSet = new DataSet();
+
+            DataTable dt = dataSet.Tables.Add("table");
+
+            dt.Columns.Add("Str", typeof(string));
+            dt.Columns.Add("Id", typeof(int));
+
+            dt.Rows.Add("Param", 1);
+            return dt.DefaultView[0];
+        }
+
+        [Test]
+        public void TestNameFormatProcessorPerfomance()
+        {
+            DataRowView rowView = GetDataRowView();
+
+            NameFormatProcessor processor;
+
+            PerfCounter p = new PerfCounter();
+
+            int count = 1000;
+
+            // The test runs once before timing starts, so first-call setup cost is not counted in
+            // either measurement.
+            TestNameFormatProcessor();
+
+            p.Start();
+
+            processor = new NameFormatProcessor("{Id:int:001}-{Date:date:dd.MM.yyyy}-{Str:string}");
+
+            Assert.AreEqual(3, processor.NamesCount);
+
+            for (int i = 0; i < count; i++)
+            {
+                Assert.AreEqual("001-02.06.2005-Param", processor.Format(new DataRowContext(rowView)));
+            }
+            p.Stop();
+
+            TimeSpan res = p.GetResult();
+
+            // The labels are swapped relative to the loops: "non cached" times one processor
+            // reused 1000 times.
+            Console.WriteLine("NameFormatProcessor non cached = " + res);
+
+
+            p.Start();
+            for (int i = 0; i < count; i++)
+            {
+                // This loop builds a new processor on every pass, so parsing the template is timed
+                // too.
+                processor = new NameFormatProcessor("{Id:int:001}-{Date:date:dd.MM.yyyy}-{Str:string}");
+
+                Assert.AreEqual(3, processor.NamesCount);
+                Assert.AreEqual("001-02.06.2005-Param", processor.Format(new DataRowContext(rowView)));
+            }
+            p.Stop();
+
+            TimeSpan resCached = p.GetResult();
+
+            Console.WriteLine("NameFormatProcessor cached = " + resCached);
+            // The printed ratio is loop two's time over loop one's. Nothing is asserted on it, so
+            // the test fails only on wrong output.
+            Console.WriteLine("NameFormatProcessor time diff = " + (float)resCached.Ticks / (float)res.Ticks  );
+
+        }
+
+        [Test]
+        public void JulianDateFormatterTests()
+        {
+            Assert.AreEqual(39797, JulianDateFormatter.ToDublinJulianDayNumber(new DateTime(2008, 12, 16)));
+            // Invariant culture fixes the decimal separator. The fraction 0.1079861111 is
+            // 14:35:30, i.e. 52530 s / 86400.
+            Assert.AreEqual("39797.1079861111", string.Format(CultureInfo.InvariantCulture, "{0}", JulianDateFormatter.ToDublinJulianDay(new DateTime(2008, 12, 16, 14, 35, 30))));
+
+            Assert.AreEqual("39797", FormatLibrary.Format("{0:julian}", new DateTime(2008, 12, 16)));
+            // The expected value is formatted with the current culture, and the seven decimal
+            // places are the precision the formatter must produce.
+            Assert.AreEqual(string.Format("{0}", 39797.1079861), FormatLibrary.Format("{0:julian:dublin}", new DateTime(2008, 12, 16, 14, 35, 30)));
+
+
+        }
+        [Test]
+        public void OpenOfficeDateFormatterTests()
+        {
+            // A trailing empty option after "oo:" formats the same as "oo". This day number is one
+            // more than the Dublin number for the same date (39798 vs 39797).
+            Assert.AreEqual(string.Format("{0}", 39798), FormatLibrary.Format("{0:oo:}", new DateTime(2008, 12, 16)));
+            Assert.AreEqual(string.Format("{0}", 39798), FormatLibrary.Format("{0:oo}", new DateTime(2008, 12, 16)));
+            Assert.AreEqual(string.Format("{0}", 39817.805081), FormatLibrary.Format("{0:oo:}", new DateTime(2009, 1, 4, 19, 19, 19)));
+            // The "std" option expects two days fewer than the default for the same moment (39815
+            // vs 39817).
+            Assert.AreEqual(string.Format("{0}", 39815.805081), FormatLibrary.Format("{0:oo:std}", new DateTime(2009, 1, 4, 19, 19, 19)));
+            
+        }
+    }
+}
