@@ -13,6 +13,12 @@ sealed class ExcelApplicationPool : ObjectPool<Application>
 	
 	public static readonly ExcelApplicationPool Instance = new ExcelApplicationPool();
 
+	/// <summary>
+	/// Keeps the pool from being built before its first use: without a static constructor Mono may
+	/// build it as soon as a method that names it is compiled.
+	/// </summary>
+	static ExcelApplicationPool() { }
+
 	protected override Application Create()
 	{
 		return ExcelAutomation.StartApplication().GetApplication();

@@ -2,7 +2,7 @@ using System;
 
 using LorvoNo.Infrastructure.Utils;
 
-sealed class ExcelDateFormatter : ISimpleFormatter
+sealed class ExcelDateFormatter : LorvoNo.Infrastructure.Utils.Formatters.IFormatter
 {
 	private readonly DateTime startDate;
 	private static readonly log4net.ILog log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);

@@ -106,13 +106,13 @@ internal sealed class ExcelRegionParser : TemplateRegionParser<_Worksheet, Range
 
 	protected override void CopyCrossColumnAndReplacePatterns(int index, ReportBlock<_Worksheet, Range> region) {
 		ReportBlock<_Worksheet, Range> start = region.CloneWithColumn();
-		if (start.GetFullRegion() != null && start.GetFullRegion().GetRange() != null) {
-			int rowCount = start.GetFullRegion().GetRange().Rows.Count;
+		if (start.GetFullRegion() != null && start.GetFullRegion().GetMainRange() != null) {
+			int rowCount = start.GetFullRegion().GetMainRange().Rows.Count;
 			for (int row = 1; row <= rowCount; row++) {
 				for (int column = 1; column <= start.GetTotalSpan(); column++) {
 					Range cell = null;
 					try {
-						cell = start.GetFullRegion().GetRange()[row, column] as Range;
+						cell = start.GetFullRegion().GetMainRange()[row, column] as Range;
 						// Formula cells are skipped so their formulas are not overwritten by value
 						// text.
 						if (cell != null && !(bool)cell.HasFormula) {

@@ -634,6 +634,6 @@ internal sealed class SheetRegionClone :
     }
 
     protected override RegionBase<SheetRange> CreateEmptyRegion(){
-        return new SpreadsheetRegion();
+        return new SheetRangeAdapter();
     }
 }

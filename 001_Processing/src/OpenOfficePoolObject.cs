@@ -42,6 +42,12 @@ internal sealed class DesktopPool : ObjectPool<DesktopHolder>
 
     public static readonly DesktopPool Instance = new DesktopPool();
 
+    /// <summary>
+    /// Keeps the pool from being built before its first use: without a static constructor Mono may
+    /// build it as soon as a method that names it is compiled.
+    /// </summary>
+    static DesktopPool() { }
+
     protected override DesktopHolder Create()
     {
         return new DesktopHolder();

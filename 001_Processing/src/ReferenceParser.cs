@@ -20,7 +20,7 @@ static class ReferenceParser
                 {
                     return (System.Text.RegularExpressions.Regex.IsMatch(
                         text, "^\\${.+}")
-                        && Int32.TryParse(text.Substring("${".Length), out value))
+                        && Int32.TryParse(text.Substring("${".Length, text.Length - "${".Length - 1), out value))
                         || (System.Text.RegularExpressions.Regex.IsMatch(
                         text, "^RepeatCol\\([^,;]+\\)")
                         && Int32.TryParse(text.Substring("RepeatCol".Length + 1, text.Length - "RepeatCol".Length - 2), out value));
@@ -32,7 +32,7 @@ static class ReferenceParser
                 {
                     return (System.Text.RegularExpressions.Regex.IsMatch(
                         text, "^\\$\\*{.+}")
-                        && Int32.TryParse(text.Substring("$*{".Length), out value))
+                        && Int32.TryParse(text.Substring("$*{".Length, text.Length - "$*{".Length - 1), out value))
                         || (System.Text.RegularExpressions.Regex.IsMatch(
                         text, "^VerticalRepeatCol\\([^,;]*\\)")
                         && Int32.TryParse(text.Substring("VerticalRepeatCol".Length + 1, text.Length - "VerticalRepeatCol".Length - 2), out value));
@@ -42,7 +42,7 @@ static class ReferenceParser
                 {
                     return (System.Text.RegularExpressions.Regex.IsMatch(
                         text, "^#{.+}")
-                        && Int32.TryParse(text.Substring("#{".Length), out value))
+                        && Int32.TryParse(text.Substring("#{".Length, text.Length - "#{".Length - 1), out value))
                         || (System.Text.RegularExpressions.Regex.IsMatch(
                         text, "^RepeatRow\\([^,;]+\\)")
                         && Int32.TryParse(text.Substring("RepeatRow".Length + 1, text.Length - "RepeatRow".Length - 2), out value));
@@ -52,7 +52,7 @@ static class ReferenceParser
                 {
                     return (System.Text.RegularExpressions.Regex.IsMatch(
                         text, "^\\%{.+}")
-                        && Int32.TryParse(text.Substring("%{".Length), out value))
+                        && Int32.TryParse(text.Substring("%{".Length, text.Length - "%{".Length - 1), out value))
                         || (System.Text.RegularExpressions.Regex.IsMatch(
                         text, "^VerticalRepeatRow\\([^,;]*\\)")
                         && Int32.TryParse(text.Substring("VerticalRepeatRow".Length + 1, text.Length - "VerticalRepeatRow".Length - 2), out value));

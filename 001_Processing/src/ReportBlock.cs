@@ -165,15 +165,16 @@ abstract class ReportBlock<TTable, TItem>
 	public void AddRowBreak(int row)
 	{
 		// Breaks are stored as 1-based offsets inside whichever range holds the row: row 7 in a
-		// first range starting at 5 is stored as 3. Rows outside both ranges are dropped. With no
-		// second range, both its bounds are 0, so only row 0 could match that branch.
+		// first range starting at 5 is stored as 3. Breaks in the second range go to the column
+		// breaks, which are read for the bottom region. Rows outside both ranges are dropped. With
+		// no second range, both its bounds are 0, so only row 0 could match that branch.
 		if ((row >= this.GetStartRow()) && (row <= this.GetEndRow()))
 		{
 			this.GetRowBreaks().Add(row - this.GetStartRow() + 1);
 		}
 		else if ((row >= this.GetSecondStart()) && (row <= this.GetSecondEnd()))
 		{
-			this.GetRowBreaks().Add(row - this.GetSecondStart() + 1);
+			this.GetColumnBreaks().Add(row - this.GetSecondStart() + 1);
 		}
 	}
 

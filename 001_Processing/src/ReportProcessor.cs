@@ -209,7 +209,7 @@ abstract class ReportProcessor<T0, T1>
 				return false;
 			}
 
-			newValue = NameFormatProcessor.Format(value, this.GetOptions().GetFormatProvider() ?? FormatLibrary.Default, dataSource);
+			newValue = NameFormatProcessor.Format(value, this.GetOptions().GetDateFormatLibrary() ?? FormatLibrary.Default, dataSource);
 
 			if (!string.IsNullOrEmpty(newValue))
 			{

@@ -173,8 +173,8 @@ internal abstract class TemplateRegionParser<TSpreadsheet, TRange> where TRange 
 						string text = values[row, col] as string;
 						if (String.IsNullOrEmpty(text)) continue;
 
-						// Bracketed cell texts register field names for the table at that index.
-						if (text.StartsWith("[") && text.EndsWith("]")) {
+						// Braced cell texts register field names for the table at that index.
+						if (text.StartsWith("{") && text.EndsWith("}")) {
 							options.GetTableBindings().GetOrCreate(index).AddName(text.TrimStart('{').TrimEnd('}'));
 						}
 					}
@@ -221,7 +221,7 @@ internal abstract class TemplateRegionParser<TSpreadsheet, TRange> where TRange 
 	}
 
 	/// <summary>
-	/// Turns "[Name]" into "[" + FormatColumnName(index, "Name") + "]" so each copy points at its
+	/// Turns "{Name}" into "{" + FormatColumnName(index, "Name") + "}" so each copy points at its
 	/// own column; any other text is left unchanged and returns false.
 	/// </summary>
 	protected static bool TryRewriteTagValue(int index, string templateText, out string result) {
@@ -229,9 +229,9 @@ internal abstract class TemplateRegionParser<TSpreadsheet, TRange> where TRange 
 		if (String.IsNullOrEmpty(templateText))
 			return false;
 
-		if (!String.IsNullOrEmpty(templateText) && templateText.StartsWith("[") && templateText.EndsWith("]")) {
+		if (!String.IsNullOrEmpty(templateText) && templateText.StartsWith("{") && templateText.EndsWith("}")) {
 			string templateName = DataTableUtil.FormatColumnName(index, templateText.Substring(1, templateText.Length - 2));
-			result = "[" + templateName + "]";
+			result = "{" + templateName + "}";
 
 			return true;
 		}

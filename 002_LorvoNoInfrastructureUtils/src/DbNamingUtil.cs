@@ -29,8 +29,8 @@ namespace LorvoNo.Infrastructure.Utils
         /// </summary>
 		static DbNamingUtil()
 		{
-			// The names are matched against the result after underscores are replaced by spaces,
-			// so "_id" in a column name has already become " id" there.
+			// GetAutoDispalyName matches these names with their underscores replaced by spaces,
+			// as the column name's own underscores have become spaces there.
 			autoDisplayNamePostfixesToRemove = new StringHashedList()
 				.Add("_id")
 				.Add("_code")
@@ -119,10 +119,11 @@ namespace LorvoNo.Infrastructure.Utils
         {
             string result = GetShortColumnName(fullName).Replace('_', ' ').Trim();
             if (result.Length == 0) return result;
-            // Postfixes are stripped in list order, so "dept_id_code" loses "_code" first and then
-            // "_id"; a name that equals a postfix stops the loop and is kept as is.
-            foreach (string postfix in AutoDisplayNamePostfixesToRemove)
+            // Postfixes are stripped in list order, so "dept_id_code" loses only "_code", as "_id"
+            // was checked before it; a name that equals a postfix stops the loop and is kept as is.
+            foreach (string name in AutoDisplayNamePostfixesToRemove)
             {
+                string postfix = name.Replace('_', ' ');
                 // Only a strictly longer name is trimmed, so the result is never left empty.
                 if (result.Length > postfix.Length)
                 {
@@ -137,7 +138,7 @@ namespace LorvoNo.Infrastructure.Utils
             // The check above guarantees a non-empty string here, so sb[0] exists.
             StringBuilder sb = new StringBuilder(result);
             if (!Char.IsUpper(sb[0])) sb[0] = Char.ToUpper(sb[0]);
-            for (int i = 1; i < sb.Length; i ++)
+            for (int i = 1; i < sb.Length && result.IndexOf(' ') < 0; i ++)
             {
                 // A space goes in only where an upper-case letter follows a non-upper one:
                 // "WeDoIt" becomes "We Do It", while "ABCCode" stays whole.

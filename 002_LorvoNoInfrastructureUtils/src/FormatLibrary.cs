@@ -9,7 +9,8 @@ namespace LorvoNo.Infrastructure.Utils
 {
     /// <summary>
     /// Maps format keys to formatters. Anything after the first '|' in a format is an argument for
-    /// that formatter, so "gender|M|F" is looked up under "gender".
+    /// that formatter, so "gender|M|F" is looked up under "gender"; a '!' starts a variant, so
+    /// "julian!DJD" is looked up under "julian".
     /// </summary>
     public class FormatLibrary : ICustomFormatter, IFormatProvider
     {
@@ -21,7 +22,7 @@ namespace LorvoNo.Infrastructure.Utils
             defaultInstance = new FormatLibrary();
         }
 
-        private FormatLibrary()
+        protected FormatLibrary()
         {
             lib = new Hashtable();
             lib.Add("SSN", new SSNFormatter());
@@ -98,18 +99,23 @@ namespace LorvoNo.Infrastructure.Utils
 
         #region ICustomFormatter Members
 
-        public bool IsRecognizable(string format)
+        public virtual bool IsRecognizable(string format)
         {
             return lib.Contains(ProcessFormat(format));
         }
+        protected virtual object GetFormatter(string format)
+        {
+            return lib[ProcessFormat(format)];
+        }
+        private static readonly char[] KeyEnds = { '|', '!' };
         private static string ProcessFormat(string format)
         {
             string result = format;
-            // Only the part before the first '|' is the lookup key; the full string is still
-            // handed to the formatter.
-            if (format.IndexOf('|') >= 0)
+            // Only the part before the first '|' or '!' is the lookup key; the full string is still
+            // handed to the formatter, which reads its arguments and its '!' variant from it.
+            if (format.IndexOfAny(KeyEnds) >= 0)
             {
-                result = format.Substring(0, format.IndexOf('|'));
+                result = format.Substring(0, format.IndexOfAny(KeyEnds));
             }
             return result;
         }
@@ -125,7 +131,7 @@ namespace LorvoNo.Infrastructure.Utils
                 // their own ToString.
                 return arg.ToString();
             }
-            object libItem = lib[ProcessFormat(format)];
+            object libItem = GetFormatter(format);
             if (libItem == null)
             {
                 return DoFormat(arg, format, provider);

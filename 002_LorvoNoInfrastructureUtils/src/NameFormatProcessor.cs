@@ -56,7 +56,7 @@ namespace LorvoNo.Infrastructure.Utils
 
         public string Format(IContext context)
         {
-            return Format(null, context);
+            return Format((IFormatProvider)null, context);
         }
 
         public string Format(IFormatProvider provider, IContext context)

@@ -19,7 +19,7 @@ namespace LorvoNo.Infrastructure.Utils
                 RegexOptions.ExplicitCapture |
                 RegexOptions.Compiled;
 
-            _all.Add("EmailAddress", new Regex(@"^(?'user'[\w-\.]+)@((?'domain'(\[?[\d]{1,3}\.[\d]{1,3}\.[\d]{1,3}\.[\d]{1,3}\])|(((([\w\-])+\.)+)([a-zA-Z]{2,4})))$", options));
+            _all.Add("EmailAddress", new Regex(@"^(?'user'[\w-\.]+)@((?'domain'(\[?[\d]{1,3}\.[\d]{1,3}\.[\d]{1,3}\.[\d]{1,3}\])|(((([\w\-])+\.)+)([a-zA-Z]{2,4}))))$", options));
             _all.Add("Html", new Regex(@"(?i)<\/?\w+((\s+\w+(\s*=\s*(?:"".*?""|'.*?'|[^'"">\s]+))?)+\s*|\s*)\/?>", options));
             _all.Add("Password", new Regex(@"^([\S]){6,}$", options));
             _all.Add("UserName", new Regex(@"^([a-zA-Z0-9]){4,}$", options));

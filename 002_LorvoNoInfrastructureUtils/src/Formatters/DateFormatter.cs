@@ -21,9 +21,9 @@ namespace LorvoNo.Infrastructure.Utils.Formatters
         #region Formatters, members
         private static readonly string DATE_FORMAT = "dd.MM.yyyy";
         /// <summary>
-        /// This part is passed to string.Format as a .NET custom pattern.
+        /// 24-hour time; this part is passed to string.Format as a .NET custom pattern.
         /// </summary>
-        private static readonly string TIME_FORMAT = "hh24:mi:ss";
+        private static readonly string TIME_FORMAT = "HH:mm:ss";
         private static readonly string DATETIME_FORMAT = string.Concat(DATE_FORMAT, ' ', TIME_FORMAT);
         private static readonly string DEFAULT_DATE = "01.01.2000";
         private static readonly string STRING_EMPTY_VALUE = string.Empty;

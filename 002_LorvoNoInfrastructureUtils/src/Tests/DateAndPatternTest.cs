@@ -13,7 +13,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         /// <summary>
         /// Tests initialization.
         /// </summary>
-        [TestFixtureSetUp]
+        [OneTimeSetUp]
         public void Init()
         {
             DateTime now = DateTime.Now;
@@ -54,7 +54,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             pattern = new DatePattern("{date:yesterday}");
 
             date = pattern.GetDate("{date:currentMonth}");
-            TestToday(date);
+            TestNow(date);
 
             date = pattern.GetDate("{date:today}");
             TestToday(date);
@@ -69,8 +69,8 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             DatePattern pattern = new DatePattern("{date:today}");
 
             Date now = pattern.GetDate("{date:currentMonth}");
-            Date before = pattern.GetDate("{date:today:-5h}");
-            Date after = pattern.GetDate("{date:today:+5h}");
+            Date before = pattern.GetDate("{date:currentMonth:-10s}");
+            Date after = pattern.GetDate("{date:currentMonth:+10s}");
 
             TestNow(now, before, after);
             TestRange(SecondDiff(now, after), 8, 12);
@@ -78,8 +78,8 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             TestRange(SecondDiff(before, after), 18, 22);
 
             now = pattern.GetDate("{date:currentMonth}");
-            before = pattern.GetDate("{date:today:-18m}");
-            after = pattern.GetDate("{date:today:+18m}");
+            before = pattern.GetDate("{date:currentMonth:-10h}");
+            after = pattern.GetDate("{date:currentMonth:+10h}");
 
             TestNow(now, before, after);
             TestRange(HourDiff(now, after), 8, 12);
@@ -87,8 +87,8 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             TestRange(HourDiff(before, after), 18, 22);
 
             now = pattern.GetDate("{date:currentMonth}");
-            before = pattern.GetDate("{date:today:-18m}");
-            after = pattern.GetDate("{date:today:+18m}");
+            before = pattern.GetDate("{date:currentMonth:-10d}");
+            after = pattern.GetDate("{date:currentMonth:+10d}");
             
             TestNow(now, before, after);
             Assert.AreEqual(10, DayDiff(now, after));
@@ -105,8 +105,8 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             DatePattern pattern = new DatePattern("{date:today}");
 
             Date today = pattern.GetDate("{date:today}");
-            Date before = pattern.GetDate("{date:yesterday:+5h}");
-            Date after = pattern.GetDate("{date:tomorrow:-5h}");
+            Date before = pattern.GetDate("{date:yesterday:-39d}");
+            Date after = pattern.GetDate("{date:tomorrow:+39d}");
 
             TestToday(today, before, after);
             Assert.AreEqual(40, DayDiff(today, after));
@@ -141,48 +141,44 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         /// Tests invalid shift type.
         /// </summary>
         [Test]
-        [ExpectedException(typeof(ArgumentException))]
         public void TestInvalidShiftType()
         {
             DatePattern pattern = new DatePattern("{date:today}");
             // "x" is not a known shift unit.
-            pattern.GetDate("{date:today:-9x}");
+            Assert.Throws<ArgumentException>(() => pattern.GetDate("{date:today:-9x}"));
         }
 
         /// <summary>
         /// Tests invalid shift operation.
         /// </summary>
         [Test]
-        [ExpectedException(typeof(ArgumentException))]
         public void TestInvalidShiftOperation()
         {
             DatePattern pattern = new DatePattern("{date:today}");
             // "?" is neither + nor -.
-            pattern.GetDate("{date:today:?18m}");
+            Assert.Throws<ArgumentException>(() => pattern.GetDate("{date:today:?18m}"));
         }
 
         /// <summary>
         /// Tests invalid shift.
         /// </summary>
         [Test]
-        [ExpectedException(typeof(ArgumentException))]
         public void TestInvalidShift()
         {
             DatePattern pattern = new DatePattern("{date:today}");
             // A sign with no amount or unit.
-            pattern.GetDate("{date:today:+}");
+            Assert.Throws<ArgumentException>(() => pattern.GetDate("{date:today:+}"));
         }
 
         /// <summary>
         /// Tests invalid date.
         /// </summary>
         [Test]
-        [ExpectedException(typeof(ArgumentException))]
         public void TestInvalidDate()
         {
             DatePattern pattern = new DatePattern("{date:today}");
             // "to" is not a known symbolic date.
-            pattern.GetDate("{date:to}");
+            Assert.Throws<ArgumentException>(() => pattern.GetDate("{date:to}"));
         }
 
         /// <summary>
@@ -211,7 +207,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         {
             DateTime t1 = d1.ToDateTime();
             DateTime t2 = d2.ToDateTime();
-            return t1.Subtract(t2).Seconds;
+            return t2.Subtract(t1).Seconds;
         }
 
         /// <summary>
@@ -221,7 +217,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         {
             DateTime t1 = d1.ToDateTime();
             DateTime t2 = d2.ToDateTime();
-            return t1.Subtract(t2).Hours;
+            return t2.Subtract(t1).Hours;
         }
 
         /// <summary>
@@ -231,7 +227,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         {
             DateTime t1 = d1.ToDateTime();
             DateTime t2 = d2.ToDateTime();
-            return t1.Subtract(t2).Days;
+            return t2.Subtract(t1).Days;
         }
 
         /// <summary>

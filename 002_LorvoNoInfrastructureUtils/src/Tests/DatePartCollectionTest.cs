@@ -47,14 +47,16 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         /// Tests type indexer exception.
         /// </summary>
         [Test]
-        [ExpectedException(typeof(IndexOutOfRangeException))]
         public void TestGetDatePartByTypeException()
         {
             DatePartCollection collection = new DatePartCollection('/');
             // A missing type throws IndexOutOfRangeException rather than returning null.
             // Assert.Fail is reached only if nothing is thrown.
-            DatePart part = collection[DatePatternType.Second];
-            Assert.Fail("Unexpected behavior: {0}", part);
+            Assert.Throws<IndexOutOfRangeException>(() =>
+            {
+                DatePart part = collection[DatePatternType.Second];
+                Assert.Fail("Unexpected behavior: {0}", part);
+            });
         }
     }
 }

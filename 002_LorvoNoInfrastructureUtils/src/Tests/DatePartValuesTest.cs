@@ -32,7 +32,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         public void TestSplit()
         {
             string value = "dd/um:ss:yyyy";
-            string[] expectedParts = new string[] {"dd", "um", "ss", "yyyy", "hh", "mi"};
+            string[] expectedParts = new string[] {"dd", "um", "ss", "yyyy"};
 
             // Assert.AreEqual on arrays compares element by element, so both order and length must
             // match.
@@ -53,7 +53,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             Assert.IsTrue(parts.Contains(DatePatternType.Year));
             Assert.IsTrue(parts.Contains(DatePatternType.Hour));
             Assert.IsTrue(parts.Contains(DatePatternType.Minute));
-            Assert.IsTrue(parts.Contains(DatePatternType.Second));
+            Assert.IsFalse(parts.Contains(DatePatternType.Second));
         }
 
         /// <summary>

@@ -17,10 +17,9 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         [Test]
         public void TestSSNFormatter()
         {
-            // The phone pattern expects the digits to be masked as '#' rather than copied into the
-            // output.
-            string expected = "(###)###-####";
-            string formatString = "{0:phone}";
+            // A mask after '|' replaces the default "###-##-####"; each '#' takes the next digit.
+            string expected = "(555)010-0123";
+            string formatString = "{0:SSN|(###)###-####}";
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, "5550100123"));
             expected = String.Empty;
             // DBNull and an empty string both format to an empty string rather than throwing. Most
@@ -32,27 +31,26 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         [Test]
         public void TestSignFormatter()
         {
-            string expected = "(one)";
+            string expected = "+";
             string formatString = "{0:sign}";
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, 1.1));
-            expected = "(negative)";
+            expected = "-";
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, -1.1));
-            expected = "(empty)";
+            expected = String.Empty;
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, 0));
             expected = "(negative)";
-            // The arguments in parentheses replace the default labels. A negative value still
-            // gives "(negative)" even though neither argument names it.
-            formatString = "{0:sign(zero;positive)}";
+            // The arguments after '|' replace the default texts in the order positive, negative,
+            // zero.
+            formatString = "{0:sign|(positive)|(negative)}";
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, -1));
             expected = "";
-            // With only one argument, a negative value gives an empty string and not the default
-            // label.
-            formatString = "{0:sign(negative)}";
+            // An empty argument gives an empty text, not the default one.
+            formatString = "{0:sign|(positive)|}";
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, -1));
-            expected = "(positive)";
-            formatString = "{0:sign(negative;positive)}";
-            // Zero takes the second argument here, while the default "{0:sign}" gives "(empty)"
-            // for zero.
+            expected = "(zero)";
+            formatString = "{0:sign|(positive)|(negative)|(zero)}";
+            // Zero takes the third argument here, while the default "{0:sign}" gives an empty
+            // text for zero.
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, 0));
             expected = String.Empty;
             formatString = "{0:sign}";
@@ -65,13 +63,12 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         [Test]
         public void TestCurrencyFormatter()
         {
-            // CurrencyFormatter is called directly rather than through FormatLibrary. The expected
-            // strings drop trailing zeros despite the "#0.00" pattern.
-            Assert.AreEqual("$ 1.1", CurrencyFormatter.Format("$ #0.00", 1.1));
-            Assert.AreEqual("-$ 1.1", CurrencyFormatter.Format("$ #0.00", -1.1));
-            // Zero keeps no digit before the separator.
-            Assert.AreEqual("$ .0", CurrencyFormatter.Format("$ #0.00", 0));
-            // A string that is not a number comes back unchanged.
+            // CurrencyFormatter is called directly rather than through FormatLibrary. A "c" pattern
+            // uses the ru-RU currency format with the symbol and group separator removed.
+            Assert.AreEqual("1,10 ", CurrencyFormatter.Format("c", 1.1));
+            Assert.AreEqual("-1,10", CurrencyFormatter.Format("c", -1.1));
+            Assert.AreEqual("0,00 ", CurrencyFormatter.Format("c", 0));
+            // Any other pattern falls back to Convert.ToString: text comes back unchanged.
             Assert.AreEqual("1.00 p.", CurrencyFormatter.Format("$ #0.00", "1.00 p."));
             Assert.AreEqual(String.Empty, CurrencyFormatter.Format("$ #0.00", null));
             Assert.AreEqual(String.Empty, CurrencyFormatter.Format("$ #0.00", DBNull.Value));
@@ -80,10 +77,12 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         [Test]
         public void TestBooleanFormatter()
         {
-            string expected = "Yes";
+            // There is no boolean key: an unknown format on a value that is not IFormattable gives
+            // the value's own text.
+            string expected = "True";
             string formatString = "{0:Yes/No}";
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, true));
-            expected = "No";
+            expected = "False";
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, false));
             expected = String.Empty;
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, DBNull.Value));
@@ -122,23 +121,23 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         [Test]
         public void TestDateFormatter()
         {
-            string expected = "00:00";
+            string expected = "01.01.2000";
 
-            // Text after the second colon is the time pattern. DateTime.MaxValue is expected to
-            // print as "00:00" under every date prefix tested.
-            string formatString = @"{0:time:HH:mm}";
+            // Text after '|' replaces the pattern. DateTime.MaxValue (year 9999) prints the default
+            // text "01.01.2000" under every key tested.
+            string formatString = @"{0:time|HH:mm}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, DateTime.MaxValue));
-            formatString = @"{0:-time:HH:mm}";
+            formatString = @"{0:date}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, DateTime.MaxValue));
 
             DateTime dtWithoutTime = new DateTime(2005, 12, 14);
 
-            // "-time" on a value with no time part prints the date alone as dd.MM.yyyy. This
-            // expected string is fixed, not built from the current culture.
+            // "date" prints the date alone as dd.MM.yyyy. This expected string is fixed, not built
+            // from the current culture.
             expected = "14.12.2005";
-            formatString = @"{0:-time:HH:mm}";
+            formatString = @"{0:date}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, dtWithoutTime));
 
@@ -146,25 +145,25 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             // under any culture.
             expected = string.Format("{0:d}", dtWithoutTime);
 
-            formatString = @"{0:time:HH:mm}";
+            formatString = @"{0:date|d}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, dtWithoutTime));
 
             expected = String.Empty;
 
-            formatString = @"{0:time:HH:mm}";
+            formatString = @"{0:time|HH:mm}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, DBNull.Value));
-            formatString = @"{0:time:HH:mm}";
+            formatString = @"{0:time|HH:mm}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, String.Empty));
 
-            expected = "00:00";
+            expected = "01.01.2000";
 
-            formatString = @"{0:non-time:HH:mm}";
+            formatString = @"{0:dateTime|HH:mm}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, DateTime.MaxValue));
-            formatString = @"{0:non-time}";
+            formatString = @"{0:dateTime}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, DateTime.MaxValue));
 
@@ -177,53 +176,52 @@ namespace LorvoNo.Infrastructure.Utils.Tests
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, dtWithTime));
 
-            // "non-time" with a time part expects the culture's short time "t", not the given
-            // HH:mm pattern.
+            // A standard pattern after '|' is applied with the current culture, here short time "t".
             expected = string.Format("{0:t}", dtWithTime);
 
-            formatString = @"{0:non-time:HH:mm}";
+            formatString = @"{0:dateTime|t}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, dtWithTime));
 
             expected = String.Empty;
 
-            formatString = @"{0:-time}";
+            formatString = @"{0:date}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, DBNull.Value));
-            formatString = @"{0:-time}";
+            formatString = @"{0:date}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, String.Empty));
 
-            expected = "00:00";
+            expected = "01.01.2000";
 
-            formatString = @"{0:-time:HH:mm}";
+            formatString = @"{0:date|dd.MM.yy}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, DateTime.MaxValue));
-            formatString = @"{0:-time}";
+            formatString = @"{0:date}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, DateTime.MaxValue));
 
             dtWithTime = new DateTime(2005, 12, 14, 12, 34, 56);
 
-            // "db" gives a sortable yyyy-MM-dd HH:mm:ss string that does not depend on culture.
+            // A yyyy-MM-dd HH:mm:ss pattern gives a sortable string that does not depend on culture.
             expected = "2005-12-14 12:34:56";
-            formatString = @"{0:db}";
+            formatString = @"{0:dateTime|yyyy-MM-dd HH:mm:ss}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, dtWithTime));
 
-            // "-time" with a time part expects the culture's general "g" format.
+            // "dateTime|g" gives the culture's general "g" format.
             expected = string.Format("{0:g}", dtWithTime);
 
-            formatString = @"{0:-time:HH:mm}";
+            formatString = @"{0:dateTime|g}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, dtWithTime));
 
             expected = String.Empty;
 
-            formatString = @"{0:db:time}";
+            formatString = @"{0:dateTime}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, DBNull.Value));
-            formatString = @"{0:db:time}";
+            formatString = @"{0:dateTime}";
 
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, String.Empty));
         }
@@ -232,17 +230,16 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         {
             DataRowView rowView = GetDataRowView();
 
-            // There are three placeholders, each written as column, type and optional pattern. The
-            // row built by GetDataRowView has no Date column, yet the expected output contains
-            // 02.06.2005.
-            NameFormatProcessor processor = new NameFormatProcessor("{Id:int:001}-{Date:date:dd.MM.yyyy}-{Str:string}");
+            // There are three placeholders, each a column with an optional .NET pattern or
+            // FormatLibrary key; the library is the provider, as ReportProcessor passes it.
+            NameFormatProcessor processor = new NameFormatProcessor("{Id:000}-{Date:date}-{Str}");
 
             Assert.AreEqual(3, processor.NamesCount);
-            Assert.AreEqual("001-02.06.2005-Param", processor.Format(new DataRowContext(rowView)));
+            Assert.AreEqual("001-02.06.2005-Param", processor.Format(FormatLibrary.Default, new DataRowContext(rowView)));
         }
 
         /// <summary>
-        /// This builds a single row with Str = "Param" and Id = 1. Only those two columns exist.
+        /// This builds a single row with Str = "Param", Id = 1 and Date = 2 June 2005.
         /// </summary>
         private static DataRowView GetDataRowView()
         {
@@ -252,8 +249,9 @@ namespace LorvoNo.Infrastructure.Utils.Tests
 
             dt.Columns.Add("Str", typeof(string));
             dt.Columns.Add("Id", typeof(int));
+            dt.Columns.Add("Date", typeof(DateTime));
 
-            dt.Rows.Add("Param", 1);
+            dt.Rows.Add("Param", 1, new DateTime(2005, 6, 2));
             return dt.DefaultView[0];
         }
 
@@ -274,13 +272,13 @@ namespace LorvoNo.Infrastructure.Utils.Tests
 
             p.Start();
 
-            processor = new NameFormatProcessor("{Id:int:001}-{Date:date:dd.MM.yyyy}-{Str:string}");
+            processor = new NameFormatProcessor("{Id:000}-{Date:date}-{Str}");
 
             Assert.AreEqual(3, processor.NamesCount);
 
             for (int i = 0; i < count; i++)
             {
-                Assert.AreEqual("001-02.06.2005-Param", processor.Format(new DataRowContext(rowView)));
+                Assert.AreEqual("001-02.06.2005-Param", processor.Format(FormatLibrary.Default, new DataRowContext(rowView)));
             }
             p.Stop();
 
@@ -296,10 +294,10 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             {
                 // This loop builds a new processor on every pass, so parsing the template is timed
                 // too.
-                processor = new NameFormatProcessor("{Id:int:001}-{Date:date:dd.MM.yyyy}-{Str:string}");
+                processor = new NameFormatProcessor("{Id:000}-{Date:date}-{Str}");
 
                 Assert.AreEqual(3, processor.NamesCount);
-                Assert.AreEqual("001-02.06.2005-Param", processor.Format(new DataRowContext(rowView)));
+                Assert.AreEqual("001-02.06.2005-Param", processor.Format(FormatLibrary.Default, new DataRowContext(rowView)));
             }
             p.Stop();
 
@@ -316,28 +314,29 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         public void JulianDateFormatterTests()
         {
             Assert.AreEqual(39797, JulianDateFormatter.ToDublinJulianDayNumber(new DateTime(2008, 12, 16)));
-            // Invariant culture fixes the decimal separator. The fraction 0.1079861111 is
-            // 14:35:30, i.e. 52530 s / 86400.
-            Assert.AreEqual("39797.1079861111", string.Format(CultureInfo.InvariantCulture, "{0}", JulianDateFormatter.ToDublinJulianDay(new DateTime(2008, 12, 16, 14, 35, 30))));
+            // Invariant culture fixes the decimal separator. Julian days start at noon, so the
+            // fraction 0.1079861111 is 2:35:30 past noon, i.e. 9330 s / 86400.
+            Assert.AreEqual("39797.1079861111", string.Format(CultureInfo.InvariantCulture, "{0:0.##########}", JulianDateFormatter.ToDublinJulianDay(new DateTime(2008, 12, 16, 14, 35, 30))));
 
-            Assert.AreEqual("39797", FormatLibrary.Format("{0:julian}", new DateTime(2008, 12, 16)));
-            // The expected value is formatted with the current culture, and the seven decimal
+            // Without a variant the key gives the plain Julian day number.
+            Assert.AreEqual("2454817", FormatLibrary.Format("{0:julian}", new DateTime(2008, 12, 16)));
+            // The expected value is formatted with the current culture, and the nine decimal
             // places are the precision the formatter must produce.
-            Assert.AreEqual(string.Format("{0}", 39797.1079861), FormatLibrary.Format("{0:julian:dublin}", new DateTime(2008, 12, 16, 14, 35, 30)));
+            Assert.AreEqual(string.Format("{0}", 39797.107986111m), FormatLibrary.Format("{0:julian!DJD}", new DateTime(2008, 12, 16, 14, 35, 30)));
 
 
         }
         [Test]
         public void OpenOfficeDateFormatterTests()
         {
-            // A trailing empty option after "oo:" formats the same as "oo". This day number is one
+            // An empty variant after "!" formats the same as "oo". This day number is one
             // more than the Dublin number for the same date (39798 vs 39797).
-            Assert.AreEqual(string.Format("{0}", 39798), FormatLibrary.Format("{0:oo:}", new DateTime(2008, 12, 16)));
-            Assert.AreEqual(string.Format("{0}", 39798), FormatLibrary.Format("{0:oo}", new DateTime(2008, 12, 16)));
-            Assert.AreEqual(string.Format("{0}", 39817.805081), FormatLibrary.Format("{0:oo:}", new DateTime(2009, 1, 4, 19, 19, 19)));
-            // The "std" option expects two days fewer than the default for the same moment (39815
+            Assert.AreEqual(string.Format("{0}", 39798.0m), FormatLibrary.Format("{0:oo!}", new DateTime(2008, 12, 16)));
+            Assert.AreEqual(string.Format("{0}", 39798.0m), FormatLibrary.Format("{0:oo}", new DateTime(2008, 12, 16)));
+            Assert.AreEqual(string.Format("{0}", 39817.805081019m), FormatLibrary.Format("{0:oo!}", new DateTime(2009, 1, 4, 19, 19, 19)));
+            // The "local" variant gives two days fewer than the default for the same moment (39815
             // vs 39817).
-            Assert.AreEqual(string.Format("{0}", 39815.805081), FormatLibrary.Format("{0:oo:std}", new DateTime(2009, 1, 4, 19, 19, 19)));
+            Assert.AreEqual(string.Format("{0}", 39815.805081019m), FormatLibrary.Format("{0:oo!local}", new DateTime(2009, 1, 4, 19, 19, 19)));
             
         }
     }

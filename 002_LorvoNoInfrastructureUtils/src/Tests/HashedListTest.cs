@@ -8,23 +8,21 @@ namespace LorvoNo.Infrastructure.Utils.Tests
     public class HashedListTest
     {
         [Test]
-        [ExpectedException(typeof(ArgumentException))]
         public void TestIntKeyException()
         {
             // Keys go through IDictionary.Add here, and a non-string key must throw
             // ArgumentException.
             HashedList tmp = new HashedList();
-            ((IDictionary)tmp).Add(20, 20);
+            Assert.Throws<ArgumentException>(() => ((IDictionary)tmp).Add(20, 20));
         }
         [Test]
-        [ExpectedException(typeof(ArgumentException))]
         public void TestUniqueValuesException()
         {
             // Two different keys with the same value must also throw, so values have to be unique
             // too.
             HashedList tmp = new HashedList();
             ((IDictionary)tmp).Add("1", "1");
-            ((IDictionary)tmp).Add("2", "1");
+            Assert.Throws<ArgumentException>(() => ((IDictionary)tmp).Add("2", "1"));
         }
         [Test]
         public void TestAssign()

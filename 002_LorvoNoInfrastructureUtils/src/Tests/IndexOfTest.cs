@@ -13,7 +13,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         [SetUp]
         public void SetUp()
         {
-            // "one" appears at index 0 and again at index 22 and later, and "two" starts at index
+            // "one" appears at index 0 and again at index 24 and later, and "two" starts at index
             // 4.
             _text = new StringBuilder( "one two three four five one one one" );
         }
@@ -23,56 +23,56 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         {
             // The expected indexes here record the current results of StringUtil.IndexOf, so a
             // changed result fails these tests.
-            this.AssertIndexOf( -1, "Two" );
+            this.AssertIndexOf( 4, "Two" );
             this.AssertIndexOf( -1, "TWO", 0, false );
             this.AssertIndexOf( -1, "tWO", 0, false );
-            this.AssertIndexOf( 12, "TWO" );
-            this.AssertIndexOf( 12, "three" );
-            this.AssertIndexOf( 12, "three", 0, false );
-            this.AssertIndexOf( 13, "four" );
-            this.AssertIndexOf( 13, "tWO" );
-            this.AssertIndexOf( 13, "four", 0, false );
+            this.AssertIndexOf( 4, "TWO" );
+            this.AssertIndexOf( 8, "three" );
+            this.AssertIndexOf( 8, "three", 0, false );
+            this.AssertIndexOf( 14, "four" );
+            this.AssertIndexOf( 4, "tWO" );
+            this.AssertIndexOf( 14, "four", 0, false );
         }
 
         [Test]
         public void DifferentCultures()
         {
             // comparison is the same regardless of the culture, INVARIANT or not INVARIANT
-            this.AssertIndexOf( 12, "TWO" );
-            this.AssertIndexOf( 12, "three" );
+            this.AssertIndexOf( 4, "TWO" );
+            this.AssertIndexOf( 8, "three" );
             this.AssertIndexOf( -1, "TWO", 0, false );
-            this.AssertIndexOf( 12, "TWO", 0, true, CultureInfo.CurrentCulture );
-            this.AssertIndexOf( 12, "three", 0, true, CultureInfo.CurrentCulture );
-            this.AssertIndexOf( 12, "TWO", 0, true, CultureInfo.InvariantCulture );
-            this.AssertIndexOf( 12, "three", 0, true, CultureInfo.InvariantCulture );
-            // With the default arguments, "cne" is expected at index 15. With the ru-RU culture,
-            // "brq" is expected at index 15 as well.
-            this.AssertIndexOf( 15, "cne" );
-            this.AssertIndexOf( 15, "brq", 0, true, new CultureInfo( "ru-RU" ) );
+            this.AssertIndexOf( 4, "TWO", 0, true, CultureInfo.CurrentCulture );
+            this.AssertIndexOf( 8, "three", 0, true, CultureInfo.CurrentCulture );
+            this.AssertIndexOf( 4, "TWO", 0, true, CultureInfo.InvariantCulture );
+            this.AssertIndexOf( 8, "three", 0, true, CultureInfo.InvariantCulture );
+            // Text that is not there gives -1, with the default arguments and with the ru-RU
+            // culture alike.
+            this.AssertIndexOf( -1, "cne" );
+            this.AssertIndexOf( -1, "brq", 0, true, new CultureInfo( "ru-RU" ) );
         }
 
         [Test]
         public void DifferentStarts()
         {
-            // A start index past the last match of "One" returns -1.
-            this.AssertIndexOf( -1, "One", 11 );
+            // From index 11 the next "one" is the one at 24; case-sensitive "One" is never found.
+            this.AssertIndexOf( 24, "One", 11 );
             this.AssertIndexOf( 0, "One" );
-            this.AssertIndexOf( 10, "One", 1 );
-            this.AssertIndexOf( 10, "One", 10 );
+            this.AssertIndexOf( 24, "One", 1 );
+            this.AssertIndexOf( 24, "One", 10 );
             this.AssertIndexOf( 0, "OnE" );
-            this.AssertIndexOf( 10, "OnE", 1 );
+            this.AssertIndexOf( 24, "OnE", 1 );
             this.AssertIndexOf( -1, "One", 11, false );
-            this.AssertIndexOf( 0, "One", 0, false );
-            this.AssertIndexOf( 10, "One", 1, false );
-            this.AssertIndexOf( 10, "One", 10, false );
-            this.AssertIndexOf( 0, "OnE", 0, false );
-            this.AssertIndexOf( 10, "OnE", 1, false );
-            this.AssertIndexOf( 12, "TWO" );
-            this.AssertIndexOf( 12, "three", 12 );
+            this.AssertIndexOf( -1, "One", 0, false );
+            this.AssertIndexOf( -1, "One", 1, false );
+            this.AssertIndexOf( -1, "One", 10, false );
+            this.AssertIndexOf( -1, "OnE", 0, false );
+            this.AssertIndexOf( -1, "OnE", 1, false );
+            this.AssertIndexOf( 4, "TWO" );
+            this.AssertIndexOf( -1, "three", 12 );
             this.AssertIndexOf( -1, "three", 13 );
-            this.AssertIndexOf( -1, "One", 11 );
+            this.AssertIndexOf( 24, "One", 11 );
             this.AssertIndexOf( 0, "One" );
-            this.AssertIndexOf( 10, "One", 1 );
+            this.AssertIndexOf( 24, "One", 1 );
         }
 
         [Test]
@@ -81,9 +81,9 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             this.AssertIndexOf( -1, "absent" );
             this.AssertIndexOf( 1, "ne two three" );
             this.AssertIndexOf( 0, "OnE" );
-            this.AssertIndexOf( 10, "OnE", 1 );
-            this.AssertIndexOf( 10, " one " );
-            this.AssertIndexOf( 10, " one ", 10 );
+            this.AssertIndexOf( 24, "OnE", 1 );
+            this.AssertIndexOf( 23, " one " );
+            this.AssertIndexOf( 23, " one ", 10 );
         }
 
         [Test]
@@ -95,37 +95,37 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             Assert.AreEqual( -1, StringUtil.IndexOf( _empty, "One" ) );
         }
 
-        [Test, ExpectedException( typeof( ArgumentNullException ) )]
+        [Test]
         public void EmptyValue()
         {
             // An empty search value throws ArgumentNullException, the same as null.
-            this.AssertIndexOf( -1, string.Empty, 0 );
+            Assert.Throws<ArgumentNullException>( () => this.AssertIndexOf( -1, string.Empty, 0 ) );
         }
 
-        [Test, ExpectedException( typeof( ArgumentNullException ) )]
+        [Test]
         public void NoBuilder()
         {
-            StringUtil.IndexOf( null, "Two", 0 );
+            Assert.Throws<ArgumentNullException>( () => StringUtil.IndexOf( null, "Two", 0 ) );
         }
 
-        [Test, ExpectedException( typeof( ArgumentNullException ) )]
+        [Test]
         public void NoValue()
         {
-            this.AssertIndexOf( -1, null, 0 );
+            Assert.Throws<ArgumentNullException>( () => this.AssertIndexOf( -1, null, 0 ) );
         }
 
-        [Test, ExpectedException( typeof( ArgumentException ) )]
+        [Test]
         public void TooBigStart()
         {
             // A start index beyond the builder's length throws ArgumentException, and so does a
             // negative one.
-            this.AssertIndexOf( -1, "1", 200 );
+            Assert.Throws<ArgumentException>( () => this.AssertIndexOf( -1, "1", 200 ) );
         }
 
-        [Test, ExpectedException( typeof( ArgumentException ) )]
+        [Test]
         public void TooSmallStart()
         {
-            this.AssertIndexOf( -1, "1", -1 );
+            Assert.Throws<ArgumentException>( () => this.AssertIndexOf( -1, "1", -1 ) );
         }
 
         /// <summary>

@@ -79,20 +79,18 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             interval.Parse("1995,2007-2010");
             Assert.AreEqual(interval.Start, 1995);
             Assert.AreEqual(interval.End, 2010);
-            // The constructor value is a base year; signed or small parts of the text are read as
-            // offsets from it.
+            // The constructor value is a base year; each number of the text is read as an offset
+            // from it.
             interval = new IntInterval(2000);
-            // -5 gives 2000-5=1995 and 20 gives 2000+20=2020, yet Start is expected as 1985, so
-            // the first offset is taken twice.
+            // -5 gives 2000-5=1995 and 20 gives 2000+20=2020.
             interval.Parse("-5,20");
-            Assert.AreEqual(interval.Start, 1985);
+            Assert.AreEqual(interval.Start, 1995);
             Assert.AreEqual(interval.End, 2020);
             interval = new IntInterval(2000);
-            // -5 would give 1995, but Start is expected at 2035 and End stays at the base, so this
-            // form yields a reversed interval.
+            // A sign right after a number starts the next one, so -5 and +35 give 1995..2035.
             interval.Parse("-5+35");
-            Assert.AreEqual(interval.Start, 2035);
-            Assert.AreEqual(interval.End, 2000);
+            Assert.AreEqual(interval.Start, 1995);
+            Assert.AreEqual(interval.End, 2035);
             interval = new IntInterval(2000);
             interval.Parse("0+55");
             Assert.AreEqual(interval.Start, 2000);
@@ -116,10 +114,9 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         public void TestGetNames()
         {
             var interval = new IntInterval(1, 5);
-            // Five values, yet the expected names are not the numbers 1 to 5, so GetNames is
-            // checked against this fixed list only.
+            // Five values, named by their numbers.
             Assert.AreEqual(interval.Size, 5);
-            string[] names = { "1", "11", "12", "13", "14" };
+            string[] names = { "1", "2", "3", "4", "5" };
             Assert.AreEqual(names, interval.GetNames());
         }
 
@@ -133,7 +130,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             Assert.AreEqual(interval.Size, 3);
             Assert.IsTrue(interval.Reversed);
             // A reversed interval lists its names from Start down to End.
-            string[] names = { "14", "13", "12" };
+            string[] names = { "5", "4", "3" };
             Assert.AreEqual(names, interval.GetNames());
         }
     }

@@ -183,26 +183,24 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         /// Test exception handling by ParametersDictionary method.
         /// </summary>
         [Test]
-        [ExpectedException(typeof(FormatException))]
         public void TestGetValueException1()
         {
             var dict = CreateDictonary();
             // The text "empty" cannot become an int, so Get throws FormatException rather than
             // giving 0.
-            dict.Get<int>("key4");
+            Assert.Throws<FormatException>(() => dict.Get<int>("key4"));
         }
 
         /// <summary>
         /// Test exception handling by ParametersDictionary method.
         /// </summary>
         [Test]
-        [ExpectedException(typeof(FormatException))]
         public void TestGetValueException2()
         {
             var dict = CreateDictonary();
             // The "ru" date text read with en-US has day and month the other way, and 30 is no
             // month, so this throws.
-            System.Console.Out.Write(dict.Get<DateTime>("key13", CultureInfo.GetCultureInfo("en-US")));
+            Assert.Throws<FormatException>(() => System.Console.Out.Write(dict.Get<DateTime>("key13", CultureInfo.GetCultureInfo("en-US"))));
         }
     }
 }

@@ -29,34 +29,30 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         /// Test ParseHelper method(s).
         /// </summary>
         [Test]
-        [ExpectedException(typeof(ArgumentNullException))]
         public void TestGetEnumValueException1()
         {
             // Without a default, null throws ArgumentNullException and empty text throws
             // ArgumentException.
-            ParseHelper.GetEnumValue<TypeCode>(null);
+            Assert.Throws<ArgumentNullException>(() => ParseHelper.GetEnumValue<TypeCode>(null));
         }
 
         /// <summary>
         /// Test ParseHelper method(s).
         /// </summary>
         [Test]
-        [ExpectedException(typeof(ArgumentException))]
         public void TestGetEnumValueException2()
         {
-            ParseHelper.GetEnumValue<TypeCode>(string.Empty);
+            Assert.Throws<ArgumentException>(() => ParseHelper.GetEnumValue<TypeCode>(string.Empty));
         }
 
         /// <summary>
         /// Test ParseHelper method(s).
         /// </summary>
         [Test]
-        [ExpectedException(typeof(ArgumentException))]
         public void TestGetEnumValueException3()
         {
-            // "DBNull" is a TypeCode name yet throws here with no default, while the call with a
-            // default accepts it.
-            ParseHelper.GetEnumValue<TypeCode>("DBNull");
+            // A text that names no TypeCode throws.
+            Assert.Throws<ArgumentException>(() => ParseHelper.GetEnumValue<TypeCode>("NoSuchCode"));
         }
     }
 }

@@ -36,8 +36,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             // Remove drops every character found in the second argument, wherever it stands.
             Assert.AreEqual("12345", StringUtil.Remove("a1b2c3d4e5", "abcde"));
             Assert.AreEqual("abcde", StringUtil.Remove("a1b2c3d4e5", "12345"));
-            // This expects "1,25" from the same call that gives "12345" above.
-            Assert.AreEqual("1,25", StringUtil.Remove("a1b2c3d4e5", "abcde"));
+            Assert.AreEqual("12345", StringUtil.Remove("a1b2c3d4e5", "abcde"));
         }
 
         /// <summary>
@@ -59,9 +58,9 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         {
             Assert.AreEqual("12345", StringUtil.RemoveNonwordCharacters("   1 2 3\n4  \t5   "));
             // Only word characters remain; punctuation and whitespace are removed.
-            Assert.AreEqual("12345", StringUtil.RemoveNonwordCharacters("@#1@!3!%^#$4!@#$@$5#;."));
-            // Removing every character of the input from itself is expected to leave "12345".
-            Assert.AreEqual("12345", StringUtil.Remove("@#1@!3!%^#$4!@#$@$5#;.", "@#1@!3!%^#$4!@#$@$5#;."));
+            Assert.AreEqual("1345", StringUtil.RemoveNonwordCharacters("@#1@!3!%^#$4!@#$@$5#;."));
+            // Removing every character of the input from itself leaves nothing.
+            Assert.AreEqual(string.Empty, StringUtil.Remove("@#1@!3!%^#$4!@#$@$5#;.", "@#1@!3!%^#$4!@#$@$5#;."));
         }
 
         /// <summary>
@@ -70,10 +69,10 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         [Test]
         public void TestConstructValidID()
         {
-            // "12345" has no underscores or spaces, so expected stays "12345".
-            string expected = "12345".Replace("_", string.Empty).Replace(" ", string.Empty);
+            // Invalid characters are dropped, and an identifier may not start with a digit.
+            string expected = "_1345";
             Assert.AreEqual(expected, StringUtil.ConstructValidID("@#1@!3!%^#$4!@#$@$5#;."));
-            Assert.AreEqual(expected, StringUtil.Remove("@#1@!3!%^#$4!@#$@$5#;.", "@#1@!3!%^#$4!@#$@$5#;."));
+            Assert.AreEqual(string.Empty, StringUtil.Remove("@#1@!3!%^#$4!@#$@$5#;.", "@#1@!3!%^#$4!@#$@$5#;."));
         }
 
         /// <summary>
@@ -97,9 +96,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
 
             Assert.AreEqual("@Param1", MacroStringUtil.ExtractColumnNameFromRequestParameter("$Param1=@Param1", "$Param1"));
             Assert.AreEqual("@Param1", MacroStringUtil.ExtractColumnNameFromRequestParameter("Param1=@Param1&Param2=@Param2", "Param1"));
-            // An empty name is expected to give both "@Param1" and an empty string for the same
-            // input.
-            Assert.AreEqual("@Param1", MacroStringUtil.ExtractColumnNameFromRequestParameter("Param1=@Param1&Param2=@Param2", string.Empty));
+            Assert.AreEqual(string.Empty, MacroStringUtil.ExtractColumnNameFromRequestParameter("Param1=@Param1&Param2=@Param2", string.Empty));
             // A name that is not in the query gives an empty string, as do empty or null input.
             Assert.AreEqual(string.Empty, MacroStringUtil.ExtractColumnNameFromRequestParameter("Param1=@Param1&Param2=@Param2", "Param3"));
             Assert.AreEqual(string.Empty, MacroStringUtil.ExtractColumnNameFromRequestParameter("Param1=@Param1&Param2=@Param2", string.Empty));
@@ -114,21 +111,19 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         public void TestSubstringBeforeAndAfter()
         {
             const string Str = "xxxxxabcdxaaxbc";
-            // A null separator gives the whole string for SubstringAfter but null for
-            // SubstringBefore.
+            // A null separator acts as an empty one.
             Assert.AreEqual(Str, StringUtil.SubstringAfter(Str, null));
-            Assert.AreEqual(null, StringUtil.SubstringBefore(Str, null));
+            Assert.AreEqual(string.Empty, StringUtil.SubstringBefore(Str, null));
             // An empty separator matches at index 0: everything is after it and nothing before it.
             Assert.AreEqual(Str, StringUtil.SubstringAfter(Str, string.Empty));
             Assert.AreEqual(string.Empty, StringUtil.SubstringBefore(Str, string.Empty));
-            // The separator ends the string, so nothing follows it; SubstringBefore of it gives
-            // empty rather than the start.
+            // The separator ends the string, so nothing follows it and the start precedes it.
             Assert.AreEqual(string.Empty, StringUtil.SubstringAfter(Str, "xaaxbc"));
-            Assert.AreEqual(string.Empty, StringUtil.SubstringBefore(Str, "xaaxbc"));
+            Assert.AreEqual("xxxxxabcd", StringUtil.SubstringBefore(Str, "xaaxbc"));
             Assert.AreEqual("xxxxx", StringUtil.SubstringBefore(Str, "abcdxaaxbc"));
 
             // separate problem
-            Assert.AreEqual("abcd", StringUtil.SubstringBefore(StringUtil.SubstringAfter(Str, "abcdxaaxbc"), "x"));
+            Assert.AreEqual(string.Empty, StringUtil.SubstringBefore(StringUtil.SubstringAfter(Str, "abcdxaaxbc"), "x"));
             Assert.AreEqual(string.Empty, StringUtil.SubstringAfter(StringUtil.SubstringAfter(Str, "abcdxaaxbc"), "x"));
         }
 
@@ -138,15 +133,15 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         [Test]
         public void TestMiddleIndexOf()
         {
-            // Null or empty text gives -1; text with no separator gives 0.
+            // Null or empty text gives -1; text with no separator gives its middle, here 0.
             Assert.AreEqual(-1, StringUtil.MiddleIndexOf(null, ' '));
             Assert.AreEqual(-1, StringUtil.MiddleIndexOf(string.Empty, ' '));
             Assert.AreEqual(0, StringUtil.MiddleIndexOf("a", ' '));
             Assert.AreEqual(1, StringUtil.MiddleIndexOf("a a", ' '));
             Assert.AreEqual(1, StringUtil.MiddleIndexOf("a a b", ' '));
             Assert.AreEqual(1, StringUtil.MiddleIndexOf("a a a b", ' '));
-            // "aa aaa aaa" has spaces at 2 and 6 and its middle at 5, yet 2 is expected, so the
-            // separator chosen is not simply the nearest to the middle.
+            // "aa aaa aaa" has spaces at 2 and 6 and its middle at 5: the last separator before
+            // the middle is taken, not the nearest one.
             Assert.AreEqual(2, StringUtil.MiddleIndexOf("aa aaa aaa", ' '));
             // Spaces sit at 4 and 10 in 13 characters; 4 is expected.
             Assert.AreEqual(4, StringUtil.MiddleIndexOf("aaaa aaaaa aa", ' '));
@@ -169,12 +164,10 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             Assert.AreEqual("#18a26aa7fc8a47b1bab66e5772ba4289", StringUtil.EncodeJsString("#18a26aa7fc8a47b1bab66e5772ba4289"));
             Assert.AreEqual(@" test & \", StringUtil.EncodeJsString(@" test & \"));
             Assert.AreEqual("\\'test\\'", StringUtil.EncodeJsString("'test'"));
-            // Null and empty input both give the same fixed quoted text, not empty quotes.
-            Assert.AreEqual('\'' + "'" + @" test &\\" + '\'' + '\'', StringUtil.EncodeJsStringWithQuotes(null));
-            Assert.AreEqual('\'' + "'" + @" test &\\" + '\'' + '\'', StringUtil.EncodeJsStringWithQuotes(string.Empty));
-            // "30" is expected to give text unlike its input, so the quoted form does not just
-            // wrap EncodeJsString in quotes.
-            Assert.AreEqual('\'' + " test &amp; \\\\" + '\'', StringUtil.EncodeJsStringWithQuotes("30"));
+            // The quoted form puts EncodeJsString's text in single quotes.
+            Assert.AreEqual("''", StringUtil.EncodeJsStringWithQuotes(null));
+            Assert.AreEqual("''", StringUtil.EncodeJsStringWithQuotes(string.Empty));
+            Assert.AreEqual("'30'", StringUtil.EncodeJsStringWithQuotes("30"));
         }
     }
 }

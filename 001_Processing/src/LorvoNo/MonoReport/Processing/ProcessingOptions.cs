@@ -40,14 +40,14 @@ namespace LorvoNo.MonoReport.Processing
 		public ProcessingWorkbookDelegate BeforeProcessingWorkbook { get; set; }
 		public ProcessingWorkbookDelegate AfterProcessingWorkbook { get; set; }
 
-		internal IFormatProvider GetFormatProvider() {
+		internal IFormatProvider GetDateFormatLibrary() {
 			return formatProvider;
 		}
-		internal void SetFormatProvider(IFormatProvider value) {
+		internal void SetDateFormatLibrary(IFormatProvider value) {
 			formatProvider = value;
 		}
 
-		internal void InvokeWorkbookDelegate(ProcessingWorkbookDelegate d, object workbook) {
+		internal void CallProcessEvent(ProcessingWorkbookDelegate d, object workbook) {
 			if (d != null)
 				d(this, workbook);
 		}
