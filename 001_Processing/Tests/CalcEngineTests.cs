@@ -36,7 +36,7 @@ namespace LorvoNo.MonoReport.Tests
                 options.BeforeProcessingWorkbook = (sender, workbook) =>
                 {
                     document = workbook;
-                    dateLibrarySet = sender.GetDateFormatLibrary() != null;
+                    dateLibrarySet = sender.GetDateFormatLibrary() is ExcelDateFormatLibrary;
                 };
 
                 var refusal = Assert.Throws<TypeInitializationException>(() => TemplateProcessor.Process(options));
