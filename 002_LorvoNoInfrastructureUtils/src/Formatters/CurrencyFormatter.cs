@@ -30,6 +30,7 @@ namespace LorvoNo.Infrastructure.Utils.Formatters
             formatInfo.CurrencySymbol = String.Empty;
 
             formatInfo.CurrencyGroupSeparator = String.Empty;
+            formatInfo.CurrencyPositivePattern = 1; // без пробела после суммы
             formatInfo.CurrencyNegativePattern = 1; // дефис в первой позиции
         }
         public static bool SupportedFormat(string format)

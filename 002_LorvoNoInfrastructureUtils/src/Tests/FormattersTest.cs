@@ -65,9 +65,9 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         {
             // CurrencyFormatter is called directly rather than through FormatLibrary. A "c" pattern
             // uses the ru-RU currency format with the symbol and group separator removed.
-            Assert.AreEqual("1,10 ", CurrencyFormatter.Format("c", 1.1));
+            Assert.AreEqual("1,10", CurrencyFormatter.Format("c", 1.1));
             Assert.AreEqual("-1,10", CurrencyFormatter.Format("c", -1.1));
-            Assert.AreEqual("0,00 ", CurrencyFormatter.Format("c", 0));
+            Assert.AreEqual("0,00", CurrencyFormatter.Format("c", 0));
             // Any other pattern falls back to Convert.ToString: text comes back unchanged.
             Assert.AreEqual("1.00 p.", CurrencyFormatter.Format("$ #0.00", "1.00 p."));
             Assert.AreEqual(String.Empty, CurrencyFormatter.Format("$ #0.00", null));

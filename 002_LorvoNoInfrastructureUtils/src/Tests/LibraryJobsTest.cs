@@ -81,7 +81,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
 
         /// <summary>
         /// The processor maps the key and builds a missing item once; an item of another type is
-        /// built again. A design-time facade caches nothing.
+        /// built again.
         /// </summary>
         [Test]
         public void CacheFacadeBuildsMissingItemsThroughProcessor()
@@ -92,12 +92,6 @@ namespace LorvoNo.Infrastructure.Utils.Tests
 
             object first = cache.Get("jobs");
             object second = cache.Get("jobs");
-            if (RunningModeDetector.RunningMode == RunningMode.Design)
-            {
-                Assert.IsInstanceOf<DesignTimeCacheFacade>(cache);
-                Assert.AreEqual(2, processor.Built);
-                return;
-            }
             Assert.AreSame(first, second);
             Assert.AreSame(first, HttpRuntime.Cache["LibraryJobsTest.jobs"]);
             Assert.AreEqual(1, processor.Built);
@@ -309,6 +303,20 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             Assert.AreEqual(AppDomain.CurrentDomain.FriendlyName, new AppDomainName().ToString());
             Assert.AreEqual(typeof(RawUrl).Assembly.FullName, new ExecutingAssembly().ToString());
             Assert.IsNull(new RawUrl().ToString());
+        }
+
+        /// <summary>
+        /// The counter's native stand-in reads the monotonic clock.
+        /// </summary>
+        [Test]
+        public void PerfCounterMeasuresElapsedTime()
+        {
+            var counter = new PerfCounter();
+            ((ITimer)counter).Start();
+            Thread.Sleep(50);
+            counter.Finish();
+            Assert.GreaterOrEqual(counter.GetResult().TotalMilliseconds, 45);
+            Assert.Less(counter.GetResult().TotalMilliseconds, 5000);
         }
 
         private sealed class ListProcessor : ICacheItemProcessor

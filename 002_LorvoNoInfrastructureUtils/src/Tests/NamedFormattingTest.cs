@@ -35,7 +35,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         {
             IContext context = GetContext();
             // The row's own Str hides the parent's; Report comes from the parent.
-            Assert.AreEqual("Sales: Param 1234,50 ",
+            Assert.AreEqual("Sales: Param 1234,50",
                 NameFormatProcessor.Format("{Report}: {Str} {Amount:money}", FormatLibrary.Default, context));
             Assert.AreEqual("Sales: Param", NameFormatProcessor.FormatExact("{Report}: {Str}", context));
             // A missing name is empty text for Format and makes FormatExact give null.
@@ -55,7 +55,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         [Test]
         public void TestFormatLibraryKeys()
         {
-            Assert.AreEqual("123-45-6789|12345-6789|12345|1234,56 |1235 ",
+            Assert.AreEqual("123-45-6789|12345-6789|12345|1234,56|1235",
                 FormatLibrary.Format("{0:SSN}|{0:zip}|{1:zip}|{2:money}|{2:money|c0}", "123456789", "12345", 1234.56m));
             Assert.AreEqual(String.Empty, FormatLibrary.Format("{0:zip}{0:money}{0:spell}", DBNull.Value));
             // Roubles agree with the last digits and тысяча is feminine; kopecks stay in digits.
