@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Data;
 using System.IO;
-using ClosedXML.Excel;
 using LorvoNo.MonoReport.Processing;
 using NUnit.Framework;
 using unoidl.com.sun.star.sheet;
@@ -20,16 +19,7 @@ namespace LorvoNo.MonoReport.Tests
             try
             {
                 // Calc templates are .ots files; the stand-in reads xlsx content whatever the name.
-                var template = Path.Combine(folder, "template.ots");
-                using (var workbook = new XLWorkbook())
-                using (var stream = File.Create(template))
-                {
-                    var sheet = workbook.AddWorksheet("Report");
-                    sheet.Cell("B2").Value = "{Name}";
-                    sheet.PageSetup.PrintAreas.Add("B2:C3");
-                    workbook.SaveAs(stream);
-                }
-
+                var template = ExcelEngineTests.CreateTemplate(Path.Combine(folder, "template.ots"));
                 var options = new ProcessingOptions(template, Path.Combine(folder, "report.ods"), new DataSet());
                 object document = null;
                 bool dateLibrarySet = false;

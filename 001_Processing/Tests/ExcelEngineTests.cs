@@ -23,14 +23,7 @@ namespace LorvoNo.MonoReport.Tests
         {
             folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
-            template = Path.Combine(folder, "template.xlsx");
-            using (var workbook = new XLWorkbook())
-            {
-                var sheet = workbook.AddWorksheet("Report");
-                sheet.Cell("B2").Value = "{Name}";
-                sheet.PageSetup.PrintAreas.Add("B2:C3");
-                workbook.SaveAs(template);
-            }
+            template = CreateTemplate(Path.Combine(folder, "template.xlsx"));
 
             // Both jobs switch to en-US for the engine and must restore the caller's culture.
             culture = Thread.CurrentThread.CurrentCulture;
@@ -69,6 +62,23 @@ namespace LorvoNo.MonoReport.Tests
 
             Assert.IsFalse(File.Exists(output));
             Assert.AreEqual("de-DE", Thread.CurrentThread.CurrentCulture.Name);
+        }
+
+        /// <summary>
+        /// A one-sheet template with a print area, written as xlsx content whatever the file is
+        /// named (Calc templates are .ots files).
+        /// </summary>
+        internal static string CreateTemplate(string path)
+        {
+            using (var workbook = new XLWorkbook())
+            using (var stream = File.Create(path))
+            {
+                var sheet = workbook.AddWorksheet("Report");
+                sheet.Cell("B2").Value = "{Name}";
+                sheet.PageSetup.PrintAreas.Add("B2:C3");
+                workbook.SaveAs(stream);
+            }
+            return path;
         }
 
         /// <summary>
