@@ -138,7 +138,9 @@ namespace LorvoNo.Infrastructure.Utils
             // The check above guarantees a non-empty string here, so sb[0] exists.
             StringBuilder sb = new StringBuilder(result);
             if (!Char.IsUpper(sb[0])) sb[0] = Char.ToUpper(sb[0]);
-            for (int i = 1; i < sb.Length && result.IndexOf(' ') < 0; i ++)
+            // A name that already has spaces is not split further.
+            if (result.IndexOf(' ') >= 0) return sb.ToString();
+            for (int i = 1; i < sb.Length; i ++)
             {
                 // A space goes in only where an upper-case letter follows a non-upper one:
                 // "WeDoIt" becomes "We Do It", while "ABCCode" stays whole.
