@@ -7,21 +7,11 @@ namespace LorvoNo.Infrastructure.Utils
     /// </summary>
     public class DatePart
     {
-        private readonly string pattern;
         private readonly DatePatternType partType;
 
         public DatePart(string pattern, DatePatternType partType)
         {
-            this.pattern = pattern;
             this.partType = partType;
-        }
-
-        /// <summary>
-        /// The part's text, such as "dd".
-        /// </summary>
-        public string Pattern
-        {
-            get { return pattern; }
         }
 
         public DatePatternType PartType

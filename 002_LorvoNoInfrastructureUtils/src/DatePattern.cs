@@ -17,19 +17,9 @@ namespace LorvoNo.Infrastructure.Utils
         private const string Prefix = "{date:";
         private static readonly Regex stepRegex = new Regex(@"^([+-]?[0-9]+)([yMdhms])$");
         private readonly DateTime now = DateTime.Now;
-        private readonly string pattern;
 
         public DatePattern(string pattern)
         {
-            this.pattern = pattern;
-        }
-
-        /// <summary>
-        /// The pattern text the instance was created with.
-        /// </summary>
-        public string Pattern
-        {
-            get { return pattern; }
         }
 
         /// <summary>

@@ -16,6 +16,7 @@ namespace LorvoNo.Infrastructure.Utils
     {
         private static readonly FormatLibrary defaultInstance;
         private readonly Hashtable lib;
+        private static readonly char[] keyEnds = { '|', '!' };
 
         static FormatLibrary()
         {
@@ -107,15 +108,14 @@ namespace LorvoNo.Infrastructure.Utils
         {
             return lib[ProcessFormat(format)];
         }
-        private static readonly char[] KeyEnds = { '|', '!' };
         private static string ProcessFormat(string format)
         {
             string result = format;
             // Only the part before the first '|' or '!' is the lookup key; the full string is still
             // handed to the formatter, which reads its arguments and its '!' variant from it.
-            if (format.IndexOfAny(KeyEnds) >= 0)
+            if (format.IndexOfAny(keyEnds) >= 0)
             {
-                result = format.Substring(0, format.IndexOfAny(KeyEnds));
+                result = format.Substring(0, format.IndexOfAny(keyEnds));
             }
             return result;
         }

@@ -26,11 +26,6 @@ namespace LorvoNo.Infrastructure.Utils
             return Values.GetEnumerator();
         }
 
-        IDictionaryEnumerator IDictionary.GetEnumerator()
-        {
-            return base.GetEnumerator();
-        }
-
         void IDictionary.Add(object key, object value)
         {
             CheckItem(key, value);

@@ -1,10 +1,12 @@
 /*
- * Stand-in for the two KERNEL32 timer calls that PerfCounter makes (Windows only). Mono maps them
- * here through LorvoNo.Infrastructure.Utils.dll.config; they read the monotonic clock, counted in
- * nanoseconds.
+ * Stand-in for the KERNEL32 calls that PerfCounter and ProcessTimer make (Windows only). Mono maps
+ * them here through LorvoNo.Infrastructure.Utils.dll.config; the timer calls read the monotonic
+ * clock, counted in nanoseconds, and GetCurrentThreadId gives the calling thread's id.
  */
+#define _GNU_SOURCE
 #include <stdint.h>
 #include <time.h>
+#include <unistd.h>
 
 int QueryPerformanceCounter(int64_t *count)
 {
@@ -19,4 +21,9 @@ int QueryPerformanceFrequency(int64_t *frequency)
 {
     *frequency = 1000000000;
     return 1;
+}
+
+int GetCurrentThreadId(void)
+{
+    return (int)gettid();
 }
