@@ -65,15 +65,12 @@ namespace LorvoNo.Infrastructure.Utils
         {
             get
             {
-                // If only one name has been set, this still calls SetAssembly, which replaces both
-                // names, including the one that was set.
+                // If only one name has been set, the other comes from the entry assembly.
                 InitIfNotInit();
                 return company;
             }
             set
             {
-                // Setting both names before any getter is read keeps them from being replaced by
-                // values from the entry assembly.
                 company = value;
             }
         }
@@ -106,6 +103,7 @@ namespace LorvoNo.Infrastructure.Utils
 
             if (rk != null)
             {
+                rk.Close();
                 // DeleteSubKey throws if the key still has subkeys, so this only removes a root
                 // that holds values alone.
                 Registry.LocalMachine.DeleteSubKey(key);
@@ -150,7 +148,7 @@ namespace LorvoNo.Infrastructure.Utils
         /// </summary>
         public static void CreateRoot()
         {
-            Registry.LocalMachine.CreateSubKey(GetRootRegLocation());
+            Registry.LocalMachine.CreateSubKey(GetRootRegLocation()).Close();
         }
 
         /// <summary>
@@ -189,7 +187,11 @@ namespace LorvoNo.Infrastructure.Utils
         {
             if (company == null || product == null)
             {
+                // A name that was set keeps its value; only the missing one comes from the assembly.
+                string setCompany = company, setProduct = product;
                 SetAssembly(Assembly.GetEntryAssembly());
+                company = setCompany ?? company;
+                product = setProduct ?? product;
             }
         }
     }

@@ -269,10 +269,10 @@ namespace LorvoNo.Infrastructure.Utils
         /// </summary>
         public string GetFileNameForDependency(string fileName)
         {
-            // Inside a web request the name is returned unchanged; elsewhere a relative name is
-            // resolved against the current directory.
+            // Inside a web request a relative name is mapped under the application; elsewhere it
+            // is resolved against the current directory.
             if (HttpContext.Current != null)
-                return fileName;
+                return Path.IsPathRooted(fileName) ? fileName : HttpContext.Current.Server.MapPath(fileName);
             if (!Path.IsPathRooted(fileName))
                 fileName = Path.GetFullPath(fileName);
             return fileName;
@@ -371,8 +371,7 @@ namespace LorvoNo.Infrastructure.Utils
 			{
 				// 按过期时间的对数确定偏移范围，使缓存项不会在同一时间集中到期
 				int exponentValue = (int)Math.Log(minutes, 2);  // 如过期时间为120分，Log2(120) = 6.9，取整为6，到期时间在[-6,6)分钟之间偏移
-				// Calls made within the same tick get the same seed, and so the same offset.
-				Random rnd = new Random((int)DateTime.Now.Ticks);
+				Random rnd = new Random(Guid.NewGuid().GetHashCode());
                 // Next excludes its upper bound: for 120 minutes the offset is -6 to +5 minutes;
                 // for 1 minute, log2 is 0 and the offset is 0.
                 int developFactor = rnd.Next(-exponentValue, exponentValue);

@@ -159,8 +159,8 @@ namespace LorvoNo.Infrastructure.Utils
                 {
                     return ((IFormattable)arg).ToString(format, CultureInfo.CurrentUICulture);
                 }
-                // A null arg that is not IFormattable throws here.
-                return arg.ToString();
+                // A null arg gives an empty string, as standard formatting does.
+                return Convert.ToString(arg);
             }
             if (arg is IFormattable)
             {

@@ -76,7 +76,7 @@ namespace LorvoNo.Infrastructure.Utils
         protected ObjectPool(int initialCapacity, int maxCapacity)
         {
             this.maxCapacity = Math.Max(0, maxCapacity);
-            this.initialCapacity = Math.Min(Math.Max(0, initialCapacity), this.maxCapacity);
+            this.initialCapacity = this.maxCapacity > 0 ? Math.Min(Math.Max(0, initialCapacity), this.maxCapacity) : Math.Max(0, initialCapacity);
 
             this.freeQueue = new List<T>(this.initialCapacity);
             this.busyCollection = new List<T>(this.initialCapacity);
@@ -160,7 +160,7 @@ namespace LorvoNo.Infrastructure.Utils
         /// <returns>一个可用的对象；</returns>
         /// <remarks>
         /// 获取池中可用的有效对象时调用该方法，若池中无该类型的对象，就创建一个对象值，若池中已有该类型的
-        /// 对象达到池的最大值时调用System.Threading.Monitor.Wait进入等待状态，等待有可用的对象。
+        /// 对象达到池的最大值时调用System.Threading.Monitor.Wait进入等待状态，等待有可用的对象或空位。
         /// </remarks>
         public T Get()
         {
@@ -175,7 +175,7 @@ namespace LorvoNo.Infrastructure.Utils
                    maxCapacity > 0
                    && freeQueue.Count + busyCollection.Count >= maxCapacity)
                 {
-                    while (freeQueue.Count <= 0)
+                    while (freeQueue.Count <= 0 && busyCollection.Count >= maxCapacity)
                     {
                         Monitor.Wait(lockObject);
                     }
@@ -204,8 +204,8 @@ namespace LorvoNo.Infrastructure.Utils
         /// </summary>
         /// <param name="o">正在使用的对象；</param>
         /// <returns>
-        /// 如果已经进入池对象忙碌队列，且验证通过则状态转换为有效状态，增加空闲可用对象的个数，
-        /// 通过Monitor.Pulse将线程池对象的同步监视器插入线程队列的尾部返回true。
+        /// 如果已经进入池对象忙碌队列，则将其移出，验证通过则状态转换为有效状态，增加空闲可用对象的个数；
+        /// 随后通过Monitor.Pulse将线程池对象的同步监视器插入线程队列的尾部，返回true。
         /// </returns>
         public bool Return(T o)
         {
@@ -217,9 +217,9 @@ namespace LorvoNo.Infrastructure.Utils
                     if (Validate(o))
                     {
                         freeQueue.Add(o);
-
-                        Monitor.Pulse(lockObject);
                     }
+                    // A dropped object frees room too, so a waiting Get may create a new one.
+                    Monitor.Pulse(lockObject);
                     return true;
                 }
                 return false;

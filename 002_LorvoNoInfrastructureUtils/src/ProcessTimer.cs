@@ -16,7 +16,7 @@ namespace LorvoNo.Infrastructure.Utils
         int currentThreadId; // 线程Id
          
         // 当前线程开始执行的CPU时间     
-        TimeSpan startTotalProcessorTime, startUserProcessorTime;
+        TimeSpan startTotalProcessorTime;
 
         // CPU在这段代码上花费的总时间；
         TimeSpan processTime;
@@ -37,13 +37,13 @@ namespace LorvoNo.Infrastructure.Utils
 
             try
             {
+                using (Process process = Process.GetCurrentProcess())
                 foreach (ProcessThread thread in
-                    Process.GetCurrentProcess().Threads)
+                    process.Threads)
                 {
                     if (thread.Id == currentThreadId)
                     {
                         startTotalProcessorTime = thread.TotalProcessorTime;
-                        startUserProcessorTime = thread.UserProcessorTime;
                         return this;
                     }
                 }
@@ -67,15 +67,15 @@ namespace LorvoNo.Infrastructure.Utils
 
             try
             {
+                using (Process process = Process.GetCurrentProcess())
                 foreach (ProcessThread thread in
-                      Process.GetCurrentProcess().Threads)
+                      process.Threads)
                 {
                     if (thread.Id == currentThreadId)  // 如果线程id是当前线程id
                     {
+                        // Total processor time already holds the user time.
                         processTime =
                             thread.TotalProcessorTime
-                                 + thread.UserProcessorTime
-                                 - startUserProcessorTime
                                  - startTotalProcessorTime;
 
                         return this;

@@ -54,8 +54,8 @@ namespace LorvoNo.Infrastructure.Utils.Formatters
                 return text;
             }
             decimal result;
-            // This parses with the current culture, not with formatInfo.
-            if (decimal.TryParse(Convert.ToString(text), out result))
+            // This parses with formatInfo, as Format writes the amount.
+            if (decimal.TryParse(Convert.ToString(text), NumberStyles.Currency, formatInfo, out result))
             {
                 return result;
             }

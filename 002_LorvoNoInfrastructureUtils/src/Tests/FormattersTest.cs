@@ -73,6 +73,18 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             Assert.AreEqual(String.Empty, CurrencyFormatter.Format("$ #0.00", null));
             Assert.AreEqual(String.Empty, CurrencyFormatter.Format("$ #0.00", DBNull.Value));
             Assert.AreEqual(String.Empty, CurrencyFormatter.Format("$ #0.00", String.Empty));
+            // GetValue reads Format's text back with the same number format, whatever the current
+            // culture.
+            CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                Assert.AreEqual(-1234.5m, CurrencyFormatter.GetValue("c", CurrencyFormatter.Format("c", -1234.5m)));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
         [Test]
         public void TestBooleanFormatter()
@@ -86,6 +98,8 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, false));
             expected = String.Empty;
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, DBNull.Value));
+            // A null value gives an empty string under a standard format too.
+            Assert.AreEqual(expected, FormatLibrary.Format("{0:N2}", (object)null));
             expected = String.Empty;
             Assert.AreEqual(expected, FormatLibrary.Format(formatString, String.Empty));
         }

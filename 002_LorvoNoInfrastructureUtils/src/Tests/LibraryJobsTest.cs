@@ -110,8 +110,11 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         [Test]
         public void ApplicationSettingsStoreValuesInRegistry()
         {
-            ApplicationSettings.CompanyName = "LorvoNoTests";
+            // A name that was set stays when the other one is missing.
+            ApplicationSettings.CompanyName = null;
             ApplicationSettings.ProductName = "LibraryJobs";
+            Assert.AreEqual("LibraryJobs", ApplicationSettings.ProductName);
+            ApplicationSettings.CompanyName = "LorvoNoTests";
 
             ApplicationSettings.SetValue("Mode", "on");
             Assert.AreEqual("on", ApplicationSettings.GetValue("Mode", "off"));

@@ -59,8 +59,8 @@ namespace LorvoNo.Infrastructure.Utils.Tests
 
             var pool = new Pool(minCapacity, maxCapacity);
             // Only min(minCapacity, maxCapacity) objects are expected up front, so a minimum above
-            // the maximum is capped.
-            pool.Validate(Math.Min(minCapacity, maxCapacity), 0);
+            // the maximum is capped; a maximum of zero sets no limit.
+            pool.Validate(maxCapacity > 0 ? Math.Min(minCapacity, maxCapacity) : minCapacity, 0);
             var testResults = new StringBuilder();
             for (int i = 0; i < testCount; ++i)
             {
@@ -70,9 +70,10 @@ namespace LorvoNo.Infrastructure.Utils.Tests
                 {
                     var start = pool.Get();
                     Thread.Sleep(delayMilliseconds);
-                    // StringBuilder is shared by all work items without a lock, so the printed
-                    // sequence is for reading only and is not asserted.
-                    testResults.Append((c as int?));
+                    // The work items share one StringBuilder, so each append takes its lock; the
+                    // printed sequence is for reading only and is not asserted.
+                    lock (testResults)
+                        testResults.Append((c as int?));
 
                     pool.Return(start);
                 }, i);
@@ -87,6 +88,24 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             // A maximum of zero sets no limit on free objects, so the check is skipped then.
             if (maxCapacity > 0)
                 Assert.IsTrue(pool.FreeCount <= maxCapacity, info);
+        }
+
+        /// <summary>
+        /// A full pool wakes a waiting Get when an object that fails validation comes back.
+        /// </summary>
+        [Test]
+        public void DroppedObjectWakesWaitingGet()
+        {
+            var pool = new Pool(0, 1);
+            var held = pool.Get();
+            var waiter = new Thread(() => pool.Get()) { IsBackground = true };
+            waiter.Start();
+            Thread.Sleep(100);
+
+            pool.Invalid = held;
+            pool.Return(held);
+            Assert.IsTrue(waiter.Join(5000));
+            pool.Validate(0, 1);
         }
 
         /// <summary>
@@ -105,6 +124,11 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             }
 
             /// <summary>
+            /// The one object that fails validation.
+            /// </summary>
+            public DateTime Invalid;
+
+            /// <summary>
             /// Create an instance of a pooled object.
             /// </summary>
             /// <returns>Pooled object instance.</returns>
@@ -121,8 +145,8 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             /// <returns>True if the object is valid.</returns>
             protected override bool Validate(DateTime start)
             {
-                // Every object passes the check, so the pool never throws one away on this ground.
-                return true;
+                // Every object but Invalid passes the check.
+                return start != Invalid;
             }
         }
     }
