@@ -204,11 +204,13 @@ abstract class ReportBlock<TTable, TItem>
 				, this.GetGrid().GetColumnOffset());
 		}
 
+		int childRow = rowIndex + this.GetFirstSpan();
 		foreach (var s in this.GetChildren())
 		{
-			// Children are laid out directly below this block's first range, so they receive its
-			// offset.
-			s.InitRows(tableItem, rowIndex + this.GetFirstSpan());
+			// Children are laid out below this block's first range in list order, each after the
+			// total span of the ones before it.
+			s.InitRows(tableItem, childRow);
+			childRow += s.GetTotalSpan();
 		}
 	}
 

@@ -173,9 +173,10 @@ internal abstract class TemplateRegionParser<TSpreadsheet, TRange> where TRange 
 						string text = values[row, col] as string;
 						if (String.IsNullOrEmpty(text)) continue;
 
-						// Braced cell texts register field names for the table at that index.
+						// Braced cell texts register field names for the table at that index; a format
+						// after the first ',' or ':' is not part of the name.
 						if (text.StartsWith("{") && text.EndsWith("}")) {
-							options.GetTableBindings().GetOrCreate(index).AddName(text.TrimStart('{').TrimEnd('}'));
+							options.GetTableBindings().GetOrCreate(index).AddName(text.TrimStart('{').TrimEnd('}').Split(',', ':')[0]);
 						}
 					}
 			}
