@@ -76,7 +76,7 @@ namespace LorvoNo.Infrastructure.Utils
         protected ObjectPool(int initialCapacity, int maxCapacity)
         {
             this.maxCapacity = Math.Max(0, maxCapacity);
-            this.initialCapacity = this.maxCapacity > 0 ? Math.Min(Math.Max(0, initialCapacity), this.maxCapacity) : Math.Max(0, initialCapacity);
+            this.initialCapacity = Math.Min(Math.Max(0, initialCapacity), this.maxCapacity > 0 ? this.maxCapacity : int.MaxValue);
 
             this.freeQueue = new List<T>(this.initialCapacity);
             this.busyCollection = new List<T>(this.initialCapacity);
