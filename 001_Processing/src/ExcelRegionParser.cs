@@ -16,7 +16,7 @@ internal sealed class ExcelRegionParser : TemplateRegionParser<_Worksheet, Range
 	/// Returns null when the sheet is null or has no print area; every COM object taken here is
 	/// released in finally on all paths.
 	/// </summary>
-	internal SheetTrimmer2 ProcessSheet(_Worksheet worksheet, ProcessingOptions options) {
+	internal ExcelSheetTrimmer ProcessSheet(_Worksheet worksheet, ProcessingOptions options) {
 		// mark Microsoft.Office.Interop.Excel.PageSetup returned from _Worksheet.PageSetup for release
 		PageSetup pageSetup = null;
 		// mark Microsoft.Office.Interop.Excel.Range returned from _Worksheet.get_Range() for release
@@ -39,13 +39,13 @@ internal sealed class ExcelRegionParser : TemplateRegionParser<_Worksheet, Range
 
 			printRange = worksheet.get_Range(area, Missing.Value);
 
-			SheetTrimmer2 result = new SheetTrimmer2(worksheet);
+			ExcelSheetTrimmer result = new ExcelSheetTrimmer(worksheet);
 			result.SetColumnOffset(printRange.Columns.Count);
 			result.SetRowCount(printRange.Rows.Count);
 			result.SetStartColumn(printRange.Column - 1);
 			result.SetStartRow(printRange.Row - 1);
 
-			SheetTrimmer2 regions = result;
+			ExcelSheetTrimmer regions = result;
 
 			// Tags above the print area exist only when it does not start on row 1, and likewise
 			// for tags left of it.

@@ -4,5 +4,5 @@ using LorvoNo.MonoReport.Processing;
 /// Implemented by the engine wrappers that TemplateProcessor creates by reflection.
 /// </summary>
 internal interface ITemplateProcessor {
-	void Process2(ProcessingOptions options);
+	void Process(ProcessingOptions options);
 }

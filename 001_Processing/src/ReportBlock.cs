@@ -360,12 +360,12 @@ abstract class ReportBlock<TTable, TItem>
 		return ReferenceParser.TryParseReference(kind, this.GetName(), out index) && !(index < 0);
 	}
 
-	public virtual void ReleaseComObjects2()
+	public virtual void ReleaseComObjects()
 	{
 		this.GetTopRegion().ReleaseComObjects();
 		this.GetBottomRegion().ReleaseComObjects();
 		this.GetFullRegion().ReleaseComObjects();
 
-		this.GetChildren().ForEach(child => child.ReleaseComObjects2());
+		this.GetChildren().ForEach(child => child.ReleaseComObjects());
 	}
 }

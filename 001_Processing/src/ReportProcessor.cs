@@ -31,7 +31,7 @@ abstract class ReportProcessor<T0, T1>
 
 	#endregion
 
-	public void Process2(ProcessingOptions data)
+	public void Process(ProcessingOptions data)
 	{
 		if (data == null) throw new ArgumentNullException("data");
 
@@ -85,7 +85,7 @@ abstract class ReportProcessor<T0, T1>
 						// when popped.
 						parentScopeStack.Pop();
 						parentScope.ClearChildRows(true);
-						parentScope.ReleaseComObjects2();
+						parentScope.ReleaseComObjects();
 					}
 
 					currentScope = currentScope
@@ -107,7 +107,7 @@ abstract class ReportProcessor<T0, T1>
 				{
 					var parentScope = parentScopeStack.Pop();
 					parentScope.ClearChildRows(true);
-					parentScope.ReleaseComObjects2();
+					parentScope.ReleaseComObjects();
 				}
 			}
 		}

@@ -217,7 +217,7 @@ internal abstract class TemplateRegionParser<TSpreadsheet, TRange> where TRange 
 				CopyCrossColumnAndReplacePatterns(i, region);
 			// After the copies are made the template columns are deleted.
 			region.GetFullRegion().DeleteColumns();
-			region.ReleaseComObjects2();
+			region.ReleaseComObjects();
 		}
 	}
 

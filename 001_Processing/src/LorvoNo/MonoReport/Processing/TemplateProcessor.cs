@@ -25,7 +25,7 @@ namespace LorvoNo.MonoReport.Processing {
 			}
 
 			var processor = (ITemplateProcessor)Activator.CreateInstance(Type.GetType(s, true, false));
-			processor.Process2(options);
+			processor.Process(options);
 		}
 	}
 }

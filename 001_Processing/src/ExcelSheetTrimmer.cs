@@ -5,11 +5,11 @@ using Microsoft.Office.Interop.Excel;
 /// Deletes the template marker columns and rows left of and above the data start before the
 /// template is applied. Offsets are 1-based, matching Excel.
 /// </summary>
-internal sealed class SheetTrimmer2 : TemplateSheet<_Worksheet, Range>
+internal sealed class ExcelSheetTrimmer : TemplateSheet<_Worksheet, Range>
 {
     private const string FirstCellReference = "$A$1";
 
-    public SheetTrimmer2(_Worksheet sheet)
+    public ExcelSheetTrimmer(_Worksheet sheet)
     {
         SetSheet(sheet);
     }
@@ -52,7 +52,7 @@ internal sealed class SheetTrimmer2 : TemplateSheet<_Worksheet, Range>
         foreach (ReportBlock<_Worksheet, Range> subReport in GetRowRegions())
         {
             if (subReport != null)
-                subReport.ReleaseComObjects2();
+                subReport.ReleaseComObjects();
         }
     }
 }
