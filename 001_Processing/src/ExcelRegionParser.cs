@@ -45,26 +45,24 @@ internal sealed class ExcelRegionParser : TemplateRegionParser<_Worksheet, Range
 			result.SetStartColumn(printRange.Column - 1);
 			result.SetStartRow(printRange.Row - 1);
 
-			ExcelSheetTrimmer regions = result;
-
 			// Tags above the print area exist only when it does not start on row 1, and likewise
 			// for tags left of it.
-			if (regions.GetStartRow() > 0 && (rowHeaderRange = GetRowHeaderRange(worksheet, printRange)) != null) {
-				regions.SetColumnRegions(ParseColumnRegions(regions, WrapAsArray2D(rowHeaderRange.get_Value(Missing.Value))));
+			if (result.GetStartRow() > 0 && (rowHeaderRange = GetRowHeaderRange(worksheet, printRange)) != null) {
+				result.SetColumnRegions(ParseColumnRegions(result, WrapAsArray2D(rowHeaderRange.get_Value(Missing.Value))));
 			}
 
-			if (regions.GetStartColumn() > 0 && (columnHeaderRange = GetColumnHeaderRange(worksheet, printRange)) != null) {
-				regions.SetRowRegions(ParseRowRegions(regions, WrapAsArray2D(columnHeaderRange.get_Value(Missing.Value))));
+			if (result.GetStartColumn() > 0 && (columnHeaderRange = GetColumnHeaderRange(worksheet, printRange)) != null) {
+				result.SetRowRegions(ParseRowRegions(result, WrapAsArray2D(columnHeaderRange.get_Value(Missing.Value))));
 			}
 
 			// Column regions take their range before expansion, and row regions only after it, so
 			// rows see the columns already inserted.
-			regions.ApplyRangeToColumnRegions(printRange);
+			result.ApplyRangeToColumnRegions(printRange);
 
-			BindTableFields(regions, options);
-			ExpandTemplateRegions(regions, options);
+			BindTableFields(result, options);
+			ExpandTemplateRegions(result, options);
 
-			regions.ApplyRangeToRowRegions(printRange);
+			result.ApplyRangeToRowRegions(printRange);
 
 			return result;
 		} finally {

@@ -43,40 +43,38 @@ internal sealed class SpreadsheetTemplateParser : TemplateRegionParser<unoidl.co
 
         unoidl.com.sun.star.table.XCellRange cr = ((unoidl.com.sun.star.table.XCellRange)xSpreadsheet).getCellRangeByName(printAreasName);
 
-        SheetTrimmer newObject = new SheetTrimmer(xSpreadsheet);
-        SheetRange arange = new SheetRange(xSpreadsheet);
-        newObject.SetRegion(arange);
+        SheetTrimmer result = new SheetTrimmer(xSpreadsheet);
+        SheetRange printRange = new SheetRange(xSpreadsheet);
+        result.SetRegion(printRange);
 
-        arange.SetRange(cr);
+        printRange.SetRange(cr);
 
-        newObject.SetColumnOffset(printAreas.EndColumn - printAreas.StartColumn + 1);
-        newObject.SetRowCount(printAreas.EndRow - printAreas.StartRow + 1);
-        newObject.SetStartColumn(printAreas.StartColumn);
-        newObject.SetStartRow(printAreas.StartRow);
-
-        SheetTrimmer ais = newObject;
+        result.SetColumnOffset(printAreas.EndColumn - printAreas.StartColumn + 1);
+        result.SetRowCount(printAreas.EndRow - printAreas.StartRow + 1);
+        result.SetStartColumn(printAreas.StartColumn);
+        result.SetStartRow(printAreas.StartRow);
 
         SheetRange columnHeader;
         SheetRange rowHeader;
 
-        if ((ais.GetStartRow() > 0) && (null != (columnHeader = BuildColumnHeader(xSpreadsheet, printAreas))))
+        if ((result.GetStartRow() > 0) && (null != (columnHeader = BuildColumnHeader(xSpreadsheet, printAreas))))
         {
-            ais.SetColumnRegions(ParseColumnRegions(ais, GetRangeValues(columnHeader)));
+            result.SetColumnRegions(ParseColumnRegions(result, GetRangeValues(columnHeader)));
         }
 
-        if ((ais.GetStartColumn() > 0) && (null != (rowHeader = BuildRowHeader(xSpreadsheet, printAreas))))
+        if ((result.GetStartColumn() > 0) && (null != (rowHeader = BuildRowHeader(xSpreadsheet, printAreas))))
         {
-            ais.SetRowRegions(ParseRowRegions(ais, GetRangeValues(rowHeader)));
+            result.SetRowRegions(ParseRowRegions(result, GetRangeValues(rowHeader)));
         }
 
-        ais.ApplyRangeToColumnRegions(ais.GetRegion());
+        result.ApplyRangeToColumnRegions(result.GetRegion());
 
-        BindTableFields(ais, options);
-        ExpandTemplateRegions(ais, options);
+        BindTableFields(result, options);
+        ExpandTemplateRegions(result, options);
 
-        ais.ApplyRangeToRowRegions(ais.GetRegion());
+        result.ApplyRangeToRowRegions(result.GetRegion());
 
-        return ais;
+        return result;
     }
 
     private static SheetRange BuildColumnHeader(unoidl.com.sun.star.sheet.XSpreadsheet xSpreadsheet, unoidl.com.sun.star.table.CellRangeAddress printAreas)
@@ -88,12 +86,10 @@ internal sealed class SpreadsheetTemplateParser : TemplateRegionParser<unoidl.co
         columnHeaderAdr.EndColumn = printAreas.EndColumn;
         columnHeaderAdr.EndRow = printAreas.StartRow - 1;
 
-        unoidl.com.sun.star.table.CellRangeAddress columnHeaderAdr2 = columnHeaderAdr;
-
-        if (_logger.IsDebugEnabled) _logger.Debug("Заголовок колонок: " + OfficeBridge.ToRangeAddressString(columnHeaderAdr2));
+        if (_logger.IsDebugEnabled) _logger.Debug("Заголовок колонок: " + OfficeBridge.ToRangeAddressString(columnHeaderAdr));
 
         SheetRange columnHeader = new SheetRange(xSpreadsheet);
-        columnHeader.SetRange(((unoidl.com.sun.star.table.XCellRange)xSpreadsheet).getCellRangeByName(OfficeBridge.ToRangeAddressString(columnHeaderAdr2)));
+        columnHeader.SetRange(((unoidl.com.sun.star.table.XCellRange)xSpreadsheet).getCellRangeByName(OfficeBridge.ToRangeAddressString(columnHeaderAdr)));
 
         return columnHeader;
     }
@@ -107,12 +103,10 @@ internal sealed class SpreadsheetTemplateParser : TemplateRegionParser<unoidl.co
         rowHeaderAdr.EndColumn = printAreas.StartColumn - 1;
         rowHeaderAdr.EndRow = printAreas.EndRow;
 
-        unoidl.com.sun.star.table.CellRangeAddress rowHeaderAdr2 = rowHeaderAdr;
-
-        if (_logger.IsDebugEnabled) _logger.Debug("Заголовок строк: " + OfficeBridge.ToRangeAddressString(rowHeaderAdr2));
+        if (_logger.IsDebugEnabled) _logger.Debug("Заголовок строк: " + OfficeBridge.ToRangeAddressString(rowHeaderAdr));
 
         SheetRange rowHeader = new SheetRange(xSpreadsheet);
-        rowHeader.SetRange(((unoidl.com.sun.star.table.XCellRange)xSpreadsheet).getCellRangeByName(OfficeBridge.ToRangeAddressString(rowHeaderAdr2)));
+        rowHeader.SetRange(((unoidl.com.sun.star.table.XCellRange)xSpreadsheet).getCellRangeByName(OfficeBridge.ToRangeAddressString(rowHeaderAdr)));
 
         return rowHeader;
     }
