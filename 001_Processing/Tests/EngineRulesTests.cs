@@ -54,8 +54,8 @@ namespace LorvoNo.MonoReport.Tests
             CellBounds[] regions = GridPartitioner.SplitIntoRegions(mask, 1, 2);
 
             Assert.AreEqual(2, regions.Length);
-            Assert.AreEqual(new[] { 1, 2, 1, 2 }, new[] { regions[0].MinColumn, regions[0].MaxColumn, regions[0].MinRow, regions[0].MaxRow });
-            Assert.AreEqual(new[] { 3, 3, 3, 3 }, new[] { regions[1].MinColumn, regions[1].MaxColumn, regions[1].MinRow, regions[1].MaxRow });
+            Assert.AreEqual(new[] { 1, 2, 1, 2 }, new[] { regions[0].MinRow, regions[0].MaxRow, regions[0].MinColumn, regions[0].MaxColumn });
+            Assert.AreEqual(new[] { 3, 3, 3, 3 }, new[] { regions[1].MinRow, regions[1].MaxRow, regions[1].MinColumn, regions[1].MaxColumn });
         }
 
         [Test]

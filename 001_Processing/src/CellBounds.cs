@@ -3,18 +3,18 @@
 /// </summary>
 internal sealed class CellBounds
 {
-    public int MinColumn;
     public int MinRow;
-    public int MaxColumn;
+    public int MinColumn;
     public int MaxRow;
-
-    public int GetColumnCount()
-    {
-        return MaxColumn - MinColumn + 1;
-    }
+    public int MaxColumn;
 
     public int GetRowCount()
     {
         return MaxRow - MinRow + 1;
+    }
+
+    public int GetColumnCount()
+    {
+        return MaxColumn - MinColumn + 1;
     }
 }

@@ -14,7 +14,7 @@ internal sealed class DataRowEnumerator : IEnumerator<ITemplateContext>, DataSou
 
     private readonly IContext _context;
     private readonly IEnumerator _rowEnum;
-    private readonly bool _isValid;
+    private readonly bool _hasNumberColumn;
 
     /// <summary>
     /// A null max means every row is returned. A max of 0 returns no rows.
@@ -53,7 +53,7 @@ internal sealed class DataRowEnumerator : IEnumerator<ITemplateContext>, DataSou
         this._context = context;
         // The column check is done once here. Tables without a "number" column give every row a
         // null index.
-        this._isValid = table.Columns.Contains("number");
+        this._hasNumberColumn = table.Columns.Contains("number");
         this._rowEnum = table.Rows.GetEnumerator();
         this._max = max;
         this._Initialize();
@@ -113,7 +113,7 @@ internal sealed class DataRowEnumerator : IEnumerator<ITemplateContext>, DataSou
     private int? _GetNumber(DataRow row)
     {
         int value;
-        if (_isValid
+        if (_hasNumberColumn
             && int.TryParse(Convert.ToString(row["number"]), out value))
         {
             return value;

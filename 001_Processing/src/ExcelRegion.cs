@@ -7,23 +7,23 @@ using Microsoft.Office.Interop.Excel;
 /// </summary>
 sealed class ExcelRegion : RegionBase<Range>
 {
-	public override void InitColumnRanges(Range range, int columnIndex, int columnCount, int rowCount)
+	public override void InitColumnRanges(Range range, int columnIndex, int rowCount, int columnCount)
 	{
 		if (range == null) return;
 		
 		// Range indexes are 1-based, which is why callers add 1 to their 0-based index.
 		Range columnRange = (Range)range[1, columnIndex];
-		this.SetMainRange(columnRange.Resize[columnCount, rowCount]);
-		this.SetScratchRange(this.GetMainRange().EntireColumn);
+		this.SetMainRange(columnRange.Resize[rowCount, columnCount]);
+		this.SetEntireColumns(this.GetMainRange().EntireColumn);
 	}
 
 	public override Range InsertCopyOfColumn(int columnOffset)
 	{
-		if (this.GetMainRange() == null || this.GetScratchRange() == null) return null;
+		if (this.GetMainRange() == null || this.GetEntireColumns() == null) return null;
 
 		// Inserting over the template pushes it right; the insert result is cast to bool as Excel
 		// returns it.
-		if ((bool)this.GetScratchRange().Insert(XlInsertShiftDirection.xlShiftToRight, false))
+		if ((bool)this.GetEntireColumns().Insert(XlInsertShiftDirection.xlShiftToRight, false))
 		{
 			// After the shift the inserted blank columns sit columnOffset columns left of the
 			// template.
@@ -33,7 +33,7 @@ sealed class ExcelRegion : RegionBase<Range>
 				// Copy goes through the clipboard, which is shared by all instances, so copies are
 				// serialised.
 				lock (ComExcelExporter.SyncRoot)
-					if ((bool)this.GetScratchRange().Copy(clipboard.GetValue()))
+					if ((bool)this.GetEntireColumns().Copy(clipboard.GetValue()))
 					{
 						return columnRange;
 					}
@@ -48,15 +48,15 @@ sealed class ExcelRegion : RegionBase<Range>
 
 		Range rowRange = (Range)range[rowIndex, 1];
 		this.SetMainRange(rowRange.Resize[rowCount, columnCount]);
-		this.SetBackupRange(this.GetMainRange().EntireRow);
+		this.SetEntireRows(this.GetMainRange().EntireRow);
 	}
 
 	public override Range InsertCopyOfRow(int rowOffset)
 	{
-		if (this.GetMainRange() == null || this.GetBackupRange() == null) return null;
+		if (this.GetMainRange() == null || this.GetEntireRows() == null) return null;
 
 		// Rows are inserted above the template, pushing it down by the inserted count.
-		if ((bool)this.GetBackupRange().Insert(XlInsertShiftDirection.xlShiftDown, false))
+		if ((bool)this.GetEntireRows().Insert(XlInsertShiftDirection.xlShiftDown, false))
 		{
 			// The new blank rows now lie rowOffset rows above the template; the caller owns the
 			// returned range.
@@ -64,7 +64,7 @@ sealed class ExcelRegion : RegionBase<Range>
 			using (ComObjectHolder<Range> clipboard = new ComObjectHolder<Range>(rowRange.EntireRow))
 			{
 				lock (ComExcelExporter.SyncRoot)
-					if ((bool)this.GetBackupRange().Copy(clipboard.GetValue()))
+					if ((bool)this.GetEntireRows().Copy(clipboard.GetValue()))
 					{
 						return rowRange;
 					}
@@ -75,30 +75,30 @@ sealed class ExcelRegion : RegionBase<Range>
 
 	public override void DeleteRows()
 	{
-		if (this.GetBackupRange() != null)
+		if (this.GetEntireRows() != null)
 		{
-			this.GetBackupRange().Delete(Missing.Value);
+			this.GetEntireRows().Delete(Missing.Value);
 		}
 	}
 
 	public override void DeleteColumns()
 	{
-		if (this.GetScratchRange() != null)
+		if (this.GetEntireColumns() != null)
 		{
-			this.GetScratchRange().Delete(Missing.Value);
+			this.GetEntireColumns().Delete(Missing.Value);
 		}
 	}
 
 	public override void ReleaseComObjects()
 	{
 		ComReleaser.ReleaseCom(this.GetMainRange());
-		ComReleaser.ReleaseCom(this.GetBackupRange());
-		ComReleaser.ReleaseCom(this.GetScratchRange());
+		ComReleaser.ReleaseCom(this.GetEntireRows());
+		ComReleaser.ReleaseCom(this.GetEntireColumns());
 		// References are nulled after release, so a second call or Delete* afterwards does
 		// nothing.
 		this.SetMainRange(null);
-		this.SetBackupRange(null);
-		this.SetScratchRange(null);
+		this.SetEntireRows(null);
+		this.SetEntireColumns(null);
 	}
 
 	protected override bool IsFormula(int row, int column)

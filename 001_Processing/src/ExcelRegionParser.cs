@@ -22,9 +22,9 @@ internal sealed class ExcelRegionParser : TemplateRegionParser<_Worksheet, Range
 		// mark Microsoft.Office.Interop.Excel.Range returned from _Worksheet.get_Range() for release
 		Range printRange = null;
 		// mark Microsoft.Office.Interop.Excel.Range returned from _Worksheet.get_Range() for release
-		Range rowHeaderRange = null;
-		// mark Microsoft.Office.Interop.Excel.Range returned from _Worksheet.get_Range() for release
 		Range columnHeaderRange = null;
+		// mark Microsoft.Office.Interop.Excel.Range returned from _Worksheet.get_Range() for release
+		Range rowHeaderRange = null;
 		try {
 			if (worksheet == null)
 				return null;
@@ -47,12 +47,12 @@ internal sealed class ExcelRegionParser : TemplateRegionParser<_Worksheet, Range
 
 			// Tags above the print area exist only when it does not start on row 1, and likewise
 			// for tags left of it.
-			if (result.GetStartRow() > 0 && (rowHeaderRange = GetRowHeaderRange(worksheet, printRange)) != null) {
-				result.SetColumnRegions(ParseColumnRegions(result, WrapAsArray2D(rowHeaderRange.get_Value(Missing.Value))));
+			if (result.GetStartRow() > 0 && (columnHeaderRange = GetColumnHeaderRange(worksheet, printRange)) != null) {
+				result.SetColumnRegions(ParseColumnRegions(result, WrapAsArray2D(columnHeaderRange.get_Value(Missing.Value))));
 			}
 
-			if (result.GetStartColumn() > 0 && (columnHeaderRange = GetColumnHeaderRange(worksheet, printRange)) != null) {
-				result.SetRowRegions(ParseRowRegions(result, WrapAsArray2D(columnHeaderRange.get_Value(Missing.Value))));
+			if (result.GetStartColumn() > 0 && (rowHeaderRange = GetRowHeaderRange(worksheet, printRange)) != null) {
+				result.SetRowRegions(ParseRowRegions(result, WrapAsArray2D(rowHeaderRange.get_Value(Missing.Value))));
 			}
 
 			// Column regions take their range before expansion, and row regions only after it, so
@@ -68,8 +68,8 @@ internal sealed class ExcelRegionParser : TemplateRegionParser<_Worksheet, Range
 		} finally {
 			ComReleaser.ReleaseCom(pageSetup);
 			ComReleaser.ReleaseCom(printRange);
-			ComReleaser.ReleaseCom(rowHeaderRange);
 			ComReleaser.ReleaseCom(columnHeaderRange);
+			ComReleaser.ReleaseCom(rowHeaderRange);
 		}
 	}
 	/// <summary>
@@ -88,7 +88,7 @@ internal sealed class ExcelRegionParser : TemplateRegionParser<_Worksheet, Range
 	/// <summary>
 	/// Covers the print columns from row 1 to the row just above the print area.
 	/// </summary>
-	private static Range GetRowHeaderRange(_Worksheet worksheet, Range printRange) {
+	private static Range GetColumnHeaderRange(_Worksheet worksheet, Range printRange) {
 		string columnHeaderRange = CellReferenceFormatter.JoinRange(CellReferenceFormatter.FormatReference(printRange.Column, 1, true, true),
 		                         CellReferenceFormatter.FormatReference(printRange.Column + printRange.Columns.Count - 1, printRange.Row - 1, true, true));
 		return worksheet.get_Range(columnHeaderRange, Missing.Value);
@@ -96,21 +96,21 @@ internal sealed class ExcelRegionParser : TemplateRegionParser<_Worksheet, Range
 	/// <summary>
 	/// Covers column 1 to the column just left of the print area, over the print rows.
 	/// </summary>
-	private static Range GetColumnHeaderRange(_Worksheet worksheet, Range printRange) {
+	private static Range GetRowHeaderRange(_Worksheet worksheet, Range printRange) {
 		string rowHeaderRange = CellReferenceFormatter.JoinRange(CellReferenceFormatter.FormatReference(1, printRange.Row, true, true),
 		                      CellReferenceFormatter.FormatReference(printRange.Column - 1, printRange.Row + printRange.Rows.Count - 1, true, true));
 		return worksheet.get_Range(rowHeaderRange, Missing.Value);
 	}
 
 	protected override void CopyCrossColumnAndReplacePatterns(int index, ReportBlock<_Worksheet, Range> region) {
-		ReportBlock<_Worksheet, Range> start = region.CloneWithColumn();
-		if (start.GetFullRegion() != null && start.GetFullRegion().GetMainRange() != null) {
-			int rowCount = start.GetFullRegion().GetMainRange().Rows.Count;
+		ReportBlock<_Worksheet, Range> copy = region.CloneWithColumn();
+		if (copy.GetFullRegion() != null && copy.GetFullRegion().GetMainRange() != null) {
+			int rowCount = copy.GetFullRegion().GetMainRange().Rows.Count;
 			for (int row = 1; row <= rowCount; row++) {
-				for (int column = 1; column <= start.GetTotalSpan(); column++) {
+				for (int column = 1; column <= copy.GetTotalSpan(); column++) {
 					Range cell = null;
 					try {
-						cell = start.GetFullRegion().GetMainRange()[row, column] as Range;
+						cell = copy.GetFullRegion().GetMainRange()[row, column] as Range;
 						// Formula cells are skipped so their formulas are not overwritten by value
 						// text.
 						if (cell != null && !(bool)cell.HasFormula) {

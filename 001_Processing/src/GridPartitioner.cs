@@ -20,7 +20,7 @@ internal static class GridPartitioner
 
 	/// <summary>
 	/// Gives rectangles that cover every nonEmpty cell and no formula cell (a cell that is neither
-	/// nonEmpty nor empty). MinColumn and MaxColumn index dimension 0, MinRow and MaxRow dimension 1.
+	/// nonEmpty nor empty). MinRow and MaxRow index dimension 0, MinColumn and MaxColumn dimension 1.
 	/// Each run of non-formula cells along dimension 1 is cut to its first and last nonEmpty cell,
 	/// and equal runs on neighbouring lines of dimension 0 share one rectangle.
 	/// </summary>
@@ -53,14 +53,14 @@ internal static class GridPartitioner
 				if (!found)
 					continue;
 
-				CellBounds bounds = previousLine.Find(b => b.MinRow == first && b.MaxRow == last);
+				CellBounds bounds = previousLine.Find(b => b.MinColumn == first && b.MaxColumn == last);
 				if (bounds == null)
 				{
-					bounds = new CellBounds { MinColumn = i, MinRow = first, MaxRow = last };
+					bounds = new CellBounds { MinRow = i, MinColumn = first, MaxColumn = last };
 					result.Add(bounds);
 				}
 
-				bounds.MaxColumn = i;
+				bounds.MaxRow = i;
 				line.Add(bounds);
 			}
 

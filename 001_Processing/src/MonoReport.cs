@@ -116,7 +116,7 @@ internal static class ComReleaser{
 
 [DefaultMember("Item")]
 internal sealed class ColumnSetCache{
-    private readonly Dictionary<int, ColumnSetCache.ColumnSet> headerRowLocationCache =
+    private readonly Dictionary<int, ColumnSetCache.ColumnSet> columnSets =
         new Dictionary<int, ColumnSetCache.ColumnSet>();
 
     public ColumnSetCache(){
@@ -127,47 +127,47 @@ internal sealed class ColumnSetCache{
     /// never get null.
     /// </summary>
     public ColumnSetCache.ColumnSet GetOrCreate(int sheetIndex){
-        ColumnSetCache.ColumnSet metaData;
-        if (!this.headerRowLocationCache.TryGetValue(sheetIndex, out metaData)){
-            this.headerRowLocationCache.Add(sheetIndex, metaData = new ColumnSetCache.ColumnSet());
+        ColumnSetCache.ColumnSet columnSet;
+        if (!this.columnSets.TryGetValue(sheetIndex, out columnSet)){
+            this.columnSets.Add(sheetIndex, columnSet = new ColumnSetCache.ColumnSet());
         }
 
-        return metaData;
+        return columnSet;
     }
 
     internal sealed class ColumnSet{
-        private DataTable parameters;
-        private int propertyRowCount;
-        private readonly List<string> unknownNames = new List<string>();
+        private DataTable table;
+        private int rowCount;
+        private readonly List<string> names = new List<string>();
 
         public ColumnSet(){
         }
 
         public DataTable GetTable(){
-            return this.parameters;
+            return this.table;
         }
 
-        public void SetTable(DataTable parameters){
-            this.parameters = parameters;
+        public void SetTable(DataTable table){
+            this.table = table;
         }
 
-        public int GetRowIndex(){
-            return this.propertyRowCount;
+        public int GetRowCount(){
+            return this.rowCount;
         }
 
-        public void SetRowIndex(int propertyRowCount){
-            this.propertyRowCount = propertyRowCount;
+        public void SetRowCount(int rowCount){
+            this.rowCount = rowCount;
         }
 
         /// <summary>
         /// Names are kept once each, in first-seen order.
         /// </summary>
-        public void AddName(string unknownName){
-            if (!this.unknownNames.Contains(unknownName)) this.unknownNames.Add(unknownName);
+        public void AddName(string name){
+            if (!this.names.Contains(name)) this.names.Add(name);
         }
 
         public string[] GetNames(){
-            return this.unknownNames.ToArray();
+            return this.names.ToArray();
         }
     }
 }
@@ -182,11 +182,11 @@ internal class WorkbookExporter : ReportProcessor<XSpreadsheet, SheetRange> {
         bool dateSettingNeeded = false;
         try{
             client = HostingEnvironment.IsHosted ? DesktopPool.Instance.Get() : new DesktopHolder();
-            var outputFileExtension = OfficeBridge.LookupMapping(Path.GetExtension(GetOptions().OutputFileName));
+            var filterName = OfficeBridge.LookupMapping(Path.GetExtension(GetOptions().OutputFileName));
             // A non-empty mapping means the output needs an export filter. The template is then
             // loaded into a random temp file beside the output and written to the real name by
             // storeToURL. The temp file is deleted in the outer finally.
-            tempFileName = string.IsNullOrEmpty(outputFileExtension)
+            tempFileName = string.IsNullOrEmpty(filterName)
                                ? null
                                : GetOptions().OutputFileName + ".dummy." + Path.GetRandomFileName();
             var saveTo = string.IsNullOrEmpty(tempFileName) ? GetOptions().OutputFileName : tempFileName;
@@ -222,19 +222,19 @@ internal class WorkbookExporter : ReportProcessor<XSpreadsheet, SheetRange> {
                     var sheet = (XSpreadsheet) sheetsCollection.getByIndex(i).Value;
                     var sheetProcessor = new SpreadsheetTemplateParser();
                     var reportGen = sheetProcessor.ParseSheetTemplate(sheet, this.GetOptions());
-                    this.ApplyPageBreaks(reportGen);
+                    this.FillSheet(reportGen);
                 }
 
                 this.GetOptions().CallProcessEvent(this.GetOptions().AfterProcessingWorkbook, document);
                 calc.enableAutomaticCalculation(autoCalcEnabled);
                 if (LicenseChecker.GetInstance().IsLicenseInvalid()) OfficeBridge.PrepareSheetStyles(document);
-                if (string.IsNullOrEmpty(outputFileExtension)){
+                if (string.IsNullOrEmpty(filterName)){
                     ((XStorable) document).store();
                 } else{
                     var filterOption = new PropertyValue[1];
                     filterOption[0] = new PropertyValue();
                     filterOption[0].Name = "FilterName";
-                    filterOption[0].Value = new Any(outputFileExtension);
+                    filterOption[0].Value = new Any(filterName);
                     ((XStorable) document).storeToURL(new Uri(this.GetOptions().OutputFileName).AbsoluteUri, filterOption);
                 }
 
@@ -288,10 +288,10 @@ internal class WorkbookExporter : ReportProcessor<XSpreadsheet, SheetRange> {
         }
 
         var range = region.GetMainRange().GetRange().getCellRangeByPosition(
-            segment.MinRow,
             segment.MinColumn,
-            segment.MaxRow,
-            segment.MaxColumn);
+            segment.MinRow,
+            segment.MaxColumn,
+            segment.MaxRow);
         ((XCellRangeData) range).setDataArray(data);
     }
 
@@ -489,7 +489,7 @@ internal class ComExcelExporter : ReportProcessor<Excel._Worksheet, Excel.Range>
                     sheet.EnableCalculation = false;
                     var sheetProcessor = new ExcelRegionParser();
                     var reportGen = sheetProcessor.ProcessSheet(sheet, GetOptions());
-                    ApplyPageBreaks(reportGen);
+                    FillSheet(reportGen);
                 } finally{
                     sheet.EnableCalculation = true;
                     ComReleaser.ReleaseCom(sheet);
@@ -576,9 +576,9 @@ internal class ComExcelExporter : ReportProcessor<Excel._Worksheet, Excel.Range>
         Excel.Range resized = null;
         try{
             first = (Excel.Range) region.GetMainRange().get_Item(
-                segment.MinColumn,
-                segment.MinRow);
-            resized = first.get_Resize(segment.GetColumnCount(), segment.GetRowCount());
+                segment.MinRow,
+                segment.MinColumn);
+            resized = first.get_Resize(segment.GetRowCount(), segment.GetColumnCount());
             resized.set_Value(Missing.Value, values);
         } finally{
             ComReleaser.ReleaseCom(first);

@@ -22,14 +22,14 @@ internal sealed class OfficeBridge : CellReferenceFormatter
 
     private static readonly ILog _logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
-    private static readonly Hashtable _systemMes;
+    private static readonly Hashtable _exportFilters;
 
     static OfficeBridge()
     {
-        Hashtable systemMes = new Hashtable(2);
-        systemMes.Add(StringTable.GetString(-670002748), StringTable.GetString(-670002767));
-        systemMes.Add(StringTable.GetString(-670002777), StringTable.GetString(-670002797));
-        _systemMes = Hashtable.Synchronized(systemMes);
+        Hashtable exportFilters = new Hashtable(2);
+        exportFilters.Add(StringTable.GetString(-670002748), StringTable.GetString(-670002767));
+        exportFilters.Add(StringTable.GetString(-670002777), StringTable.GetString(-670002797));
+        _exportFilters = Hashtable.Synchronized(exportFilters);
     }
 
     #endregion
@@ -38,7 +38,7 @@ internal sealed class OfficeBridge : CellReferenceFormatter
 
     internal static string LookupMapping(string name)
     {
-        return string.IsNullOrEmpty(name) ? null : (string)_systemMes[name];
+        return string.IsNullOrEmpty(name) ? null : (string)_exportFilters[name];
     }
 
     internal static XDesktop ConnectToDesktop()
@@ -132,16 +132,16 @@ internal sealed class OfficeBridge : CellReferenceFormatter
             Any anySheet = indexSheetsColl.getByIndex(i);
             XSpreadsheet sheet = (XSpreadsheet)anySheet.Value;
 
-            Any style2 = ((XNameAccess)styleFamily).getByName((string)((XPropertySet)sheet).getPropertyValue("PageStyleName").Value);
+            Any anyPageStyle = ((XNameAccess)styleFamily).getByName((string)((XPropertySet)sheet).getPropertyValue("PageStyleName").Value);
 
-            XStyle xReportStyle2 = (XStyle)style2.Value;
-            ((XPropertySet)xReportStyle2).setPropertyValue("HeaderIsOn", new Any(true));
-            ((XPropertySet)xReportStyle2).setPropertyValue("HeaderIsShared", new Any(true));
-            Any anyHeaderFooterContent = ((XPropertySet)xReportStyle2).getPropertyValue("RightPageHeaderContent");
+            XStyle pageStyle = (XStyle)anyPageStyle.Value;
+            ((XPropertySet)pageStyle).setPropertyValue("HeaderIsOn", new Any(true));
+            ((XPropertySet)pageStyle).setPropertyValue("HeaderIsShared", new Any(true));
+            Any anyHeaderFooterContent = ((XPropertySet)pageStyle).getPropertyValue("RightPageHeaderContent");
             XHeaderFooterContent headerFooter = (unoidl.com.sun.star.sheet.XHeaderFooterContent)anyHeaderFooterContent.Value;
             ((unoidl.com.sun.star.text.XTextRange)headerFooter.getRightText()).setString(LicenseChecker.FooterText);
 
-            ((XPropertySet)xReportStyle2).setPropertyValue("RightPageHeaderContent", new Any(typeof(XHeaderFooterContent), headerFooter));
+            ((XPropertySet)pageStyle).setPropertyValue("RightPageHeaderContent", new Any(typeof(XHeaderFooterContent), headerFooter));
 
             ((XPropertySet)sheet).setPropertyValue("CellProtection", new Any(typeof(unoidl.com.sun.star.util.CellProtection),
                 new unoidl.com.sun.star.util.CellProtection { IsLocked = true }));

@@ -6,10 +6,10 @@ using System;
 /// <typeparam name="T"></typeparam>
 internal abstract class RegionBase<T> where T : class
 {
-    private T _templateObject;
-    private T _currentObject;
-    private T _oldCurrentObject;
-    private CellBounds[] _variablePart;
+    private T _mainRange;
+    private T _entireRows;
+    private T _entireColumns;
+    private CellBounds[] _formulaMask;
 
     #region ColumnRange Methods
 
@@ -39,7 +39,7 @@ internal abstract class RegionBase<T> where T : class
     /// </summary>
     public virtual void BuildFormulaMask()
     {
-        if (_templateObject != null && _variablePart == null)
+        if (_mainRange != null && _formulaMask == null)
         {
             const int nonEmpty = 1;
             const int empty = 2;
@@ -60,48 +60,48 @@ internal abstract class RegionBase<T> where T : class
                     }
                 }
 
-                _variablePart = GridPartitioner.SplitIntoRegions(array, nonEmpty, empty);
+                _formulaMask = GridPartitioner.SplitIntoRegions(array, nonEmpty, empty);
             }
         }
     }
 
     public T GetMainRange()
     {
-        return _templateObject;
+        return _mainRange;
     }
 
     public void SetMainRange(T value)
     {
-        _templateObject = value;
+        _mainRange = value;
     }
 
-    public T GetBackupRange()
+    public T GetEntireRows()
     {
-        return _currentObject;
+        return _entireRows;
     }
 
-    public void SetBackupRange(T value)
+    public void SetEntireRows(T value)
     {
-        _currentObject = value;
+        _entireRows = value;
     }
 
-    public T GetScratchRange()
+    public T GetEntireColumns()
     {
-        return _oldCurrentObject;
+        return _entireColumns;
     }
 
-    public void SetScratchRange(T value)
+    public void SetEntireColumns(T value)
     {
-        _oldCurrentObject = value;
+        _entireColumns = value;
     }
 
     public CellBounds[] GetFormulaMask()
     {
-        return _variablePart;
+        return _formulaMask;
     }
 
     public void SetFormulaMask(CellBounds[] value)
     {
-        _variablePart = value;
+        _formulaMask = value;
     }
 }

@@ -12,9 +12,9 @@ using LorvoNo.MonoReport.Processing;
 /// <summary>
 /// Базовый класс для обработки шаблонов.
 /// </summary>
-abstract class ReportProcessor<T0, T1>
+abstract class ReportProcessor<TTable, TItem>
 	: ITemplateProcessor
-	where T1 : class
+	where TItem : class
 {
 	private ProcessingOptions options;
 
@@ -41,37 +41,37 @@ abstract class ReportProcessor<T0, T1>
 
 	protected abstract void Process();
 
-	protected void ApplyPageBreaks(TemplateSheet<T0, T1> tables)
+	protected void FillSheet(TemplateSheet<TTable, TItem> sheet)
 	{
-		if (tables == null || tables.GetRowRegions() == null) return;
+		if (sheet == null || sheet.GetRowRegions() == null) return;
 
 		if (this.GetOptions().SegmentRanges)
 		{
-			this.RefreshSegments(tables);
+			this.RefreshSegments(sheet);
 		}
 
-		foreach (ReportBlock<T0, T1> t in tables.GetRowRegions())
+		foreach (ReportBlock<TTable, TItem> t in sheet.GetRowRegions())
 		{
-			using (DataSourceBinding itorator = this.GetOptions().CreateDataSource<T0, T1>(t))
+			using (DataSourceBinding dataSource = this.GetOptions().CreateDataSource<TTable, TItem>(t))
 			{
-				if (itorator == null)
+				if (dataSource == null)
 				{
 					continue;
 				}
 
 				// Stack of open segments: each record nests under the last scope on the stack with
 				// a smaller key, else becomes a new top-level segment.
-				var parentScopeStack = new Stack<ReportBlock<T0, T1>>();
+				var parentScopeStack = new Stack<ReportBlock<TTable, TItem>>();
 
-				while (itorator.MoveNext())
+				while (dataSource.MoveNext())
 				{
-					ReportBlock<T0, T1> currentScope = null;
+					ReportBlock<TTable, TItem> currentScope = null;
 
 					while (parentScopeStack.Count > 0)
 					{
 						var parentScope = parentScopeStack.Peek();
 						int? parentKey = parentScope.GetKey();
-						int? currentKey = itorator.Current.GetStartRow();
+						int? currentKey = dataSource.Current.GetStartRow();
 
 						// A null parent key with a non-null current key also nests, since the null
 						// comparison is false.
@@ -89,17 +89,17 @@ abstract class ReportProcessor<T0, T1>
 					}
 
 					currentScope = currentScope
-						?? t.InsertCopyForKey(itorator.Current.GetStartRow());
+						?? t.InsertCopyForKey(dataSource.Current.GetStartRow());
 					if (currentScope == null)
 					{
 						continue;
 					}
 
 					parentScopeStack.Push(currentScope);
-					this.FillRegion(currentScope.GetTopRegion(), itorator.Current);
-					this.FillRegion(currentScope.GetBottomRegion(), itorator.Current);
+					this.FillRegion(currentScope.GetTopRegion(), dataSource.Current);
+					this.FillRegion(currentScope.GetBottomRegion(), dataSource.Current);
 
-					this.InsertHPageBreaks(tables, currentScope);
+					this.InsertHPageBreaks(sheet, currentScope);
 				}
 
 				// Scopes still open when the data runs out are closed in the same way.
@@ -112,7 +112,7 @@ abstract class ReportProcessor<T0, T1>
 			}
 		}
 
-		foreach (var table in tables.GetRowRegions())
+		foreach (var table in sheet.GetRowRegions())
 		{
 			foreach (var child in table.GetChildren())
 			{
@@ -122,26 +122,26 @@ abstract class ReportProcessor<T0, T1>
 			}
 		}
 
-		tables.OnBeforeApply();
-		tables.OnAfterApply();
+		sheet.OnBeforeApply();
+		sheet.OnAfterApply();
 	}
 
-	protected void RefreshSegments(TemplateSheet<T0, T1> tables)
+	protected void RefreshSegments(TemplateSheet<TTable, TItem> sheet)
 	{
-		if (tables.GetRowRegions() == null) return;
+		if (sheet.GetRowRegions() == null) return;
 
-		foreach (var table in tables.GetRowRegions())
+		foreach (var table in sheet.GetRowRegions())
 		{
-			foreach (var defaultRange in table.GetChildren())
+			foreach (var child in table.GetChildren())
 			{
-				defaultRange.Refresh();
+				child.Refresh();
 			}
 		}
 	}
 
-	protected abstract void InsertHPageBreaks(TemplateSheet<T0, T1> tables, ReportBlock<T0, T1> currentScope);
+	protected abstract void InsertHPageBreaks(TemplateSheet<TTable, TItem> sheet, ReportBlock<TTable, TItem> currentScope);
 
-	protected void FillRegion(RegionBase<T1> region, ITemplateContext dataSource)
+	protected void FillRegion(RegionBase<TItem> region, ITemplateContext dataSource)
 	{
 		if (region == null)
 			return;
@@ -179,17 +179,17 @@ abstract class ReportProcessor<T0, T1>
 		{
 			foreach (var segmentRange in region.GetFormulaMask())
 			{
-				// Dimensions are columns then rows, keeping the lower bounds of the source array.
+				// Dimensions are rows then columns, keeping the lower bounds of the source array.
 				var segmentValues = (object[,])Array.CreateInstance(
 					typeof(object)
-					, new[] { segmentRange.GetColumnCount(), segmentRange.GetRowCount() }
+					, new[] { segmentRange.GetRowCount(), segmentRange.GetColumnCount() }
 					, new[] { values.GetLowerBound(0), values.GetLowerBound(1) });
 
-				for (int i = segmentRange.MinColumn; i <= segmentRange.MaxColumn; i++)
+				for (int i = segmentRange.MinRow; i <= segmentRange.MaxRow; i++)
 				{
-					for (int j = segmentRange.MinRow; j <= segmentRange.MaxRow; j++)
+					for (int j = segmentRange.MinColumn; j <= segmentRange.MaxColumn; j++)
 					{
-						segmentValues[i - segmentRange.MinColumn + values.GetLowerBound(0), j - segmentRange.MinRow + values.GetLowerBound(1)] = values[i, j];
+						segmentValues[i - segmentRange.MinRow + values.GetLowerBound(0), j - segmentRange.MinColumn + values.GetLowerBound(1)] = values[i, j];
 					}
 				}
 
@@ -238,6 +238,6 @@ abstract class ReportProcessor<T0, T1>
 		return !string.IsNullOrEmpty(value) && value.Contains(StringTable.GetString(-670001921));
 	}
 
-	protected abstract void SetRegionItemValue(RegionBase<T1> region, int row, int column, string value);
-	protected abstract void SetRegionSegmentValues(RegionBase<T1> region, CellBounds range, object[,] values);
+	protected abstract void SetRegionItemValue(RegionBase<TItem> region, int row, int column, string value);
+	protected abstract void SetRegionSegmentValues(RegionBase<TItem> region, CellBounds range, object[,] values);
 }

@@ -13,11 +13,11 @@ internal sealed class SpreadsheetTemplateParser : TemplateRegionParser<unoidl.co
         LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
     protected override ReportBlock<unoidl.com.sun.star.sheet.XSpreadsheet, SheetRange> CreateParsedTemplateRegion(
-        TemplateSheet<unoidl.com.sun.star.sheet.XSpreadsheet, SheetRange> template, string ancestorName,
-        int? partIndex, int regionId)
+        TemplateSheet<unoidl.com.sun.star.sheet.XSpreadsheet, SheetRange> template, string templateText,
+        int? headerRow, int row)
     {
-        return new SheetRegionClone(template, ancestorName,
-            partIndex, regionId);
+        return new SheetRegionClone(template, templateText,
+            headerRow, row);
     }
 
     #region Methods
@@ -136,13 +136,13 @@ internal sealed class SpreadsheetTemplateParser : TemplateRegionParser<unoidl.co
         return values;
     }
 
-    protected override void CopyCrossColumnAndReplacePatterns(int correctColumn, ReportBlock<unoidl.com.sun.star.sheet.XSpreadsheet, SheetRange> src)
+    protected override void CopyCrossColumnAndReplacePatterns(int index, ReportBlock<unoidl.com.sun.star.sheet.XSpreadsheet, SheetRange> region)
     {
-        ReportBlock<unoidl.com.sun.star.sheet.XSpreadsheet, SheetRange> sra = src.CloneWithColumn();
+        ReportBlock<unoidl.com.sun.star.sheet.XSpreadsheet, SheetRange> copy = region.CloneWithColumn();
 
-        if ((null != sra.GetFullRegion()) && (null != sra.GetFullRegion().GetMainRange()))
+        if ((null != copy.GetFullRegion()) && (null != copy.GetFullRegion().GetMainRange()))
         {
-            unoidl.com.sun.star.table.CellRangeAddress cellRange = sra.GetFullRegion().GetMainRange().GetRangeAddress();
+            unoidl.com.sun.star.table.CellRangeAddress cellRange = copy.GetFullRegion().GetMainRange().GetRangeAddress();
 
             if (null == cellRange) return;
 
@@ -150,14 +150,14 @@ internal sealed class SpreadsheetTemplateParser : TemplateRegionParser<unoidl.co
 
             for (int i = 0; i < m; i++)
             {
-                for (int j = 0; j < sra.GetTotalSpan(); j++)
+                for (int j = 0; j < copy.GetTotalSpan(); j++)
                 {
-                    unoidl.com.sun.star.table.XCell curCell = sra.GetFullRegion().GetMainRange().GetRange().getCellByPosition(j, i);
+                    unoidl.com.sun.star.table.XCell curCell = copy.GetFullRegion().GetMainRange().GetRange().getCellByPosition(j, i);
                     if (null == curCell || curCell.getType() == unoidl.com.sun.star.table.CellContentType.FORMULA) continue;
 
                     string str = System.Convert.ToString(curCell.getFormula());
 
-                    if (TryRewriteTagValue(correctColumn, str, out str))
+                    if (TryRewriteTagValue(index, str, out str))
                     {
                         curCell.setFormula(str);
                     }

@@ -197,13 +197,13 @@ internal abstract class TemplateRegionParser<TSpreadsheet, TRange> where TRange 
 				// A table already collapsed for this index is reused, so each source table is
 				// collapsed at most once.
 				if (dataTable != null) {
-					list.SetColumnCount(options.GetTableBindings().GetOrCreate(index).GetRowIndex());
+					list.SetColumnCount(options.GetTableBindings().GetOrCreate(index).GetRowCount());
 					continue;
 				}
 				int rowCount;
 				if (DataTableUtil.TryCollapseRowGroups(options.Data.Tables[index], options.GetTableBindings().GetOrCreate(index).GetNames(), out dataTable, out rowCount)) {
 					options.GetTableBindings().GetOrCreate(index).SetTable(dataTable);
-					options.GetTableBindings().GetOrCreate(index).SetRowIndex(rowCount);
+					options.GetTableBindings().GetOrCreate(index).SetRowCount(rowCount);
 					list.SetColumnCount(rowCount);
 				}
 			}
