@@ -15,28 +15,28 @@ namespace LorvoNo.Infrastructure.Utils
             /// </summary>
             public string Format(object target, string pattern)
             {
-                String found = "有效";
-                string def = "无效";
+                String trueText = "有效";
+                string falseText = "无效";
                 string emptyValue = string.Empty;
                 // With no '|' in the pattern, the built-in true and false texts are used and an
                 // empty value gives an empty string.
                 if (pattern.IndexOf('|') >= 0)
                 {
-                    string[] strs = pattern.Split('|');
-                    found = strs[1];
-                    if (strs.Length > 2)
-                        def = strs[2];
-                    if (strs.Length > 3)
-                        emptyValue = strs[3];
+                    string[] parts = pattern.Split('|');
+                    trueText = parts[1];
+                    if (parts.Length > 2)
+                        falseText = parts[2];
+                    if (parts.Length > 3)
+                        emptyValue = parts[3];
                 }
                 // The empty check comes before the truth test, so a null or DBNull target never
                 // reaches IsTrue.
                 if (StringUtil.IsDBNullOrEmpty(target))
                     return emptyValue;
                 if (IsTrue(target))
-                    return found;
+                    return trueText;
                 else
-                    return def;
+                    return falseText;
                 
             }
         }

@@ -29,7 +29,7 @@ namespace LorvoNo.Infrastructure.Utils
 		/// Expiry times are in seconds: 3600 is one hour.
 		/// </summary>
 		private int defaultCacheTime = 3600;
-		private ICacheItemProcessor cipr;
+		private ICacheItemProcessor cacheItemProcessor;
 
         /// <summary>
         /// 使用指定的缓存过期时间与缓存项处理器来构建一个新的缓存实例
@@ -39,7 +39,7 @@ namespace LorvoNo.Infrastructure.Utils
 		protected CacheFacade(int defaultCacheTime, ICacheItemProcessor cacheItemProcessor)
 		{
 			this.defaultCacheTime = defaultCacheTime;
-			cipr = cacheItemProcessor;
+			this.cacheItemProcessor = cacheItemProcessor;
 		}
 
         /// <summary>
@@ -100,8 +100,8 @@ namespace LorvoNo.Infrastructure.Utils
         /// <value>缓存项配置处理器。</value>
 		public ICacheItemProcessor CacheItemProcessor
 		{
-			get{ return this.cipr; }
-			set{ this.cipr = value;}
+			get{ return this.cacheItemProcessor; }
+			set{ this.cacheItemProcessor = value;}
 		}
 
         /// <summary>
@@ -316,7 +316,7 @@ namespace LorvoNo.Infrastructure.Utils
            // The expiry is worked out from local time; sliding expiry is never used.
            absoluteExpiration =  DateTime.Now.AddSeconds(absoluteExpirationInterval);
            // The scatter keeps entries inserted together from all expiring at the same moment.
-           absoluteExpiration = FuzzingAbsoluteExpriation(absoluteExpiration);
+           absoluteExpiration = ScatterAbsoluteExpiration(absoluteExpiration);
            HttpRuntime.Cache.Insert(key, item, dependencies, absoluteExpiration,
                                     System.Web.Caching.Cache.NoSlidingExpiration, priority, callback);
 
@@ -334,25 +334,25 @@ namespace LorvoNo.Infrastructure.Utils
         /// <returns>返回 key 对应的应用项的值。</returns>
 		protected virtual object InternalGet(string key)
 		{
-            object method;
-            if (cipr == null)
+            object item;
+            if (cacheItemProcessor == null)
                 return HttpRuntime.Cache[key];
             
             // The processor may map the key, and the mapped key is the one that is both read and
             // written.
-            key = cipr.GetCacheKey(key);
+            key = cacheItemProcessor.GetCacheKey(key);
 
-            method = HttpRuntime.Cache[key];
+            item = HttpRuntime.Cache[key];
             // A value of a different type from OptionalItemType counts as a miss, and it is
             // rebuilt and overwritten.
-            if (method != null)
-                if (cipr.OptionalItemType == null || method.GetType() == cipr.OptionalItemType)
-                    return method;
-            method = cipr.ConstructItemIfNotInCache();
+            if (item != null)
+                if (cacheItemProcessor.OptionalItemType == null || item.GetType() == cacheItemProcessor.OptionalItemType)
+                    return item;
+            item = cacheItemProcessor.ConstructItemIfNotInCache();
             // A rebuilt item always gets the default time and Normal priority, whatever was used
             // when it was first inserted.
-            this.InternalInsert(key, method, null, defaultCacheTime, CacheItemPriority.Normal, null);
-            return method;
+            this.InternalInsert(key, item, null, defaultCacheTime, CacheItemPriority.Normal, null);
+            return item;
 		}
 
 		private static void CachedItemRemovedCallback(string key, object item, CacheItemRemovedReason removedReason)
@@ -361,7 +361,7 @@ namespace LorvoNo.Infrastructure.Utils
 			    log.DebugFormat("Key:{0} ItemType:{1} will be removed for reason '{2}'. ", key, item.GetType(), removedReason);
 		}
 
-		private static DateTime FuzzingAbsoluteExpriation(DateTime time)
+		private static DateTime ScatterAbsoluteExpiration(DateTime time)
 		{
 			// For an interval under one minute the truncated minute count is 0, and the expiry is
 			// returned unchanged.
@@ -374,12 +374,11 @@ namespace LorvoNo.Infrastructure.Utils
 				Random rnd = new Random(Guid.NewGuid().GetHashCode());
                 // Next excludes its upper bound: for 120 minutes the offset is -6 to +5 minutes;
                 // for 1 minute, log2 is 0 and the offset is 0.
-                int developFactor = rnd.Next(-exponentValue, exponentValue);
-				int developMinutes = rnd.Next(-30, 30);   // 再在[-30,30)秒之间偏移
+                int offsetMinutes = rnd.Next(-exponentValue, exponentValue);
+				int offsetSeconds = rnd.Next(-30, 30);   // 再在[-30,30)秒之间偏移
                 // The total shift is always less than the interval, so the scattered time still
                 // lies after now.
-                System.DateTime scatteredTime = time.AddMinutes(developFactor).AddSeconds(developMinutes);					
-				return scatteredTime;
+				return time.AddMinutes(offsetMinutes).AddSeconds(offsetSeconds);
 			}
 			return time;
 		}

@@ -42,15 +42,15 @@ namespace LorvoNo.Infrastructure.Utils
 				.Append("\"");
 
 			// A null SkipOldValue means the old value is written; only an explicit true omits it.
-			bool detailInformation = !settings.SkipOldValue.HasValue || !settings.SkipOldValue.Value;
-			if (detailInformation)
+			bool writeOldValue = !settings.SkipOldValue.HasValue || !settings.SkipOldValue.Value;
+			if (writeOldValue)
                 builder.Append(" oldValue=\"").Append(Encode(oldValue)).Append("\"");
 
 			builder.Append(" newValue=\"").Append(Encode(newValue)).Append("\"");
 			
 			// oldName is written only together with oldValue, so skipping the old value hides
 			// both.
-			if (detailInformation && !String.IsNullOrEmpty(oldName))
+			if (writeOldValue && !String.IsNullOrEmpty(oldName))
 			{
 				builder.Append(" oldName=\"").Append(HttpUtility.HtmlEncode(oldName)).Append("\"");
 			}

@@ -45,9 +45,7 @@ namespace LorvoNo.Infrastructure.Utils
         /// <returns>Parameter name.</returns>
 		public static String GetInvariantParameterName(String columnName)
 		{
-			// The prefix is written out literally and has the same value as
-			// InvariantParameterPrefix.
-			return "@" + GetInvariantName(columnName);
+			return InvariantParameterPrefix + GetInvariantName(columnName);
 		}
 		
         /// <summary>

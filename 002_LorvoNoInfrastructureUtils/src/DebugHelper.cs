@@ -54,8 +54,8 @@ namespace LorvoNo.Infrastructure.Utils
 			PrintTableHeaderToConsole(table, detailedTableInfo);
 			// With topRows set to -1 every row is printed; otherwise at most topRows are printed.
 			// Any other negative value prints nothing.
-			int rowsCout = topRows == -1 ? table.Rows.Count : (table.Rows.Count < topRows ? table.Rows.Count : topRows);		
-			for (int i = 0; i < rowsCout; i++)
+			int rowCount = topRows == -1 ? table.Rows.Count : (table.Rows.Count < topRows ? table.Rows.Count : topRows);		
+			for (int i = 0; i < rowCount; i++)
 			{
 				object[] row = table.Rows[i].ItemArray;
 

@@ -13,7 +13,7 @@ namespace LorvoNo.Infrastructure.Utils
         /// <summary>
         /// The expression given to <see cref="Reflect.GetProperty{TClass}"/> is no property access.
         /// </summary>
-        internal const string NotPropertyAccesOperatorError = "The expression is not a property access.";
+        internal const string NotPropertyAccessOperatorError = "The expression is not a property access.";
 
         /// <summary>
         /// {0}: the resource name; {1}: the type whose namespace and assembly were searched.

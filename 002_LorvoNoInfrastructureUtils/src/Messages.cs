@@ -13,7 +13,7 @@ namespace LorvoNo.Infrastructure.Utils
         /// <summary>
         /// {0}: the undefined vertex; {1}: the vertex that depends on it.
         /// </summary>
-        internal const string ExceptionUndefinedVertexReferrenced = "The vertex '{0}' that '{1}' depends on is not in the graph.";
+        internal const string ExceptionUndefinedVertexReferenced = "The vertex '{0}' that '{1}' depends on is not in the graph.";
 
         /// <summary>
         /// A value that may not be null was set to null.
@@ -23,6 +23,6 @@ namespace LorvoNo.Infrastructure.Utils
         /// <summary>
         /// Separates the vertex names of a dependency path.
         /// </summary>
-        internal const string TraceSepetaor = " -> ";
+        internal const string TraceSeparator = " -> ";
     }
 }

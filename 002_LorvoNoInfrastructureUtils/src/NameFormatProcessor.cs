@@ -85,8 +85,7 @@ namespace LorvoNo.Infrastructure.Utils
                 }
             }
             // отформировали
-            string formatted = string.Format(provider, effectiveFormat, arguments);
-            return formatted;
+            return string.Format(provider, effectiveFormat, arguments);
         }
 
         public string FormatExact(IFormatProvider provider, IContext context)

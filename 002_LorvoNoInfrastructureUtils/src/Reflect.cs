@@ -47,7 +47,7 @@ namespace LorvoNo.Infrastructure.Utils
 
             if (me == null || !(me.Member is PropertyInfo))
             {
-                throw new ArgumentException(GeneralStrings.NotPropertyAccesOperatorError);
+                throw new ArgumentException(GeneralStrings.NotPropertyAccessOperatorError);
             }
 
             return (PropertyInfo)me.Member;

@@ -136,7 +136,7 @@ namespace LorvoNo.Infrastructure.Utils.Context
                 NameFormatProcessor processor = new NameFormatProcessor(pattern);
                 // The context itself supplies the values, so names are also looked up in parent
                 // contexts.
-                return method == FormatMethod.Exact ? processor.FormatExact(provider, (IContext)this) : processor.Format(provider, (IContext)this);
+                return method == FormatMethod.Exact ? processor.FormatExact(provider, this) : processor.Format(provider, this);
             }
         }
 

@@ -56,7 +56,7 @@ namespace LorvoNo.Infrastructure.Utils.Dag
                     // Membership uses reference equality, since Vertex does not override Equals.
                     if (!vertices.Contains(dependOn))
                     {
-                        throw new InvalidOperationException(String.Format(Messages.ExceptionUndefinedVertexReferrenced, dependOn.Name, vertex.Name));
+                        throw new InvalidOperationException(String.Format(Messages.ExceptionUndefinedVertexReferenced, dependOn.Name, vertex.Name));
                     }
                 }
                 // Each vertex works out its own order through its dependencies, and a cycle throws

@@ -115,7 +115,7 @@ namespace LorvoNo.Infrastructure.Utils.Dag
                                                                           trace, dependOn.Name));
                     }
                     // trace holds the path walked so far, for the exception message.
-                    subOrder = Math.Max(subOrder, dependOn.ResolveOrder(trace + Messages.TraceSepetaor + dependOn.Name));
+                    subOrder = Math.Max(subOrder, dependOn.ResolveOrder(trace + Messages.TraceSeparator + dependOn.Name));
                 }
                 // A vertex with no dependencies gets 0; for A→B→C, C is 0, B is 1 and A is 2.
                 this.order = subOrder + 1;

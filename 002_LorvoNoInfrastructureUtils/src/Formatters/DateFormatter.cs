@@ -27,7 +27,7 @@ namespace LorvoNo.Infrastructure.Utils.Formatters
         private static readonly string DATETIME_FORMAT = string.Concat(DATE_FORMAT, ' ', TIME_FORMAT);
         private static readonly string DEFAULT_DATE = "01.01.2000";
         private static readonly string STRING_EMPTY_VALUE = string.Empty;
-        private static readonly string DEFAULT_VALUE_KEY = "DefaultDateFormat";
+        private static readonly string DATE_VALUE_KEY = "DefaultDateFormat";
         private static readonly string TIME_VALUE_KEY = "DefaultTimeFormat";
         private static readonly string DATETIME_VALUE_KEY = "DefaultDateTimeFormat";
         #endregion
@@ -35,7 +35,7 @@ namespace LorvoNo.Infrastructure.Utils.Formatters
         #region Default date/time formatters
         // to avoid intricacies with global/applicaiton assembly settings
 
-        private static readonly string DEFAULT_FORMAT_VALUE =
+        private static readonly string DEFAULT_DATE_VALUE =
             DATE_FORMAT + '|' + DEFAULT_DATE + '|' + STRING_EMPTY_VALUE;
         private static readonly string DEFAULT_TIME_VALUE =
             TIME_FORMAT + '|' + DEFAULT_DATE + '|' + STRING_EMPTY_VALUE;
@@ -43,7 +43,7 @@ namespace LorvoNo.Infrastructure.Utils.Formatters
             DATETIME_FORMAT + '|' + DEFAULT_DATE + '|' + STRING_EMPTY_VALUE;
 
         public static readonly DateFormatter DefaultDateFormatter =
-            new DateFormatter(DEFAULT_VALUE_KEY, DEFAULT_FORMAT_VALUE);
+            new DateFormatter(DATE_VALUE_KEY, DEFAULT_DATE_VALUE);
         public static readonly DateFormatter DefaultTimeFormatter =
             new DateFormatter(TIME_VALUE_KEY, DEFAULT_TIME_VALUE);
         public static readonly DateFormatter DefaultDateTimeFormatter =
