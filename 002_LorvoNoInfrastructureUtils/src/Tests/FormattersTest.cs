@@ -296,11 +296,11 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             }
             p.Stop();
 
-            TimeSpan res = p.GetResult();
+            TimeSpan reusedTime = p.GetResult();
 
             // The labels are swapped relative to the loops: "non cached" times one processor
             // reused 1000 times.
-            Console.WriteLine("NameFormatProcessor non cached = " + res);
+            Console.WriteLine("NameFormatProcessor non cached = " + reusedTime);
 
 
             p.Start();
@@ -315,12 +315,12 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             }
             p.Stop();
 
-            TimeSpan resCached = p.GetResult();
+            TimeSpan rebuiltTime = p.GetResult();
 
-            Console.WriteLine("NameFormatProcessor cached = " + resCached);
+            Console.WriteLine("NameFormatProcessor cached = " + rebuiltTime);
             // The printed ratio is loop two's time over loop one's. Nothing is asserted on it, so
             // the test fails only on wrong output.
-            Console.WriteLine("NameFormatProcessor time diff = " + (float)resCached.Ticks / (float)res.Ticks  );
+            Console.WriteLine("NameFormatProcessor time diff = " + (float)rebuiltTime.Ticks / (float)reusedTime.Ticks  );
 
         }
 

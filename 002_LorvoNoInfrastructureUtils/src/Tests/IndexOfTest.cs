@@ -89,10 +89,10 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         [Test]
         public void EmptyBuilder()
         {
-            StringBuilder _empty = new StringBuilder();
+            StringBuilder empty = new StringBuilder();
 
             // An empty builder gives -1 rather than throwing.
-            Assert.AreEqual( -1, StringUtil.IndexOf( _empty, "One" ) );
+            Assert.AreEqual( -1, StringUtil.IndexOf( empty, "One" ) );
         }
 
         [Test]

@@ -44,11 +44,11 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         {
             for (int minCapacity = 0; minCapacity < 5; minCapacity++)
             {
-                for (int i = 0; i < 5; i++)
+                for (int maxCapacity = 0; maxCapacity < 5; maxCapacity++)
                 {
                     // The maximum goes from 0 to 4 while the minimum goes the same way, so some
                     // cases have a minimum above the maximum.
-                    TestCapacityRule(minCapacity, i, 10);
+                    TestCapacityRule(minCapacity, maxCapacity, 10);
                 }
             }
         }
@@ -68,14 +68,14 @@ namespace LorvoNo.Infrastructure.Utils.Tests
                 // past any small maximum.
                 ThreadPool.QueueUserWorkItem((c) =>
                 {
-                    var start = pool.Get();
+                    var item = pool.Get();
                     Thread.Sleep(delayMilliseconds);
                     // The work items share one StringBuilder, so each append takes its lock; the
                     // printed sequence is for reading only and is not asserted.
                     lock (testResults)
-                        testResults.Append((c as int?));
+                        testResults.Append(c);
 
-                    pool.Return(start);
+                    pool.Return(item);
                 }, i);
             }
 
@@ -114,7 +114,7 @@ namespace LorvoNo.Infrastructure.Utils.Tests
         private sealed class Pool : ObjectPool<DateTime>
         {
             /// <summary>
-            /// Constructs TestObjectPool instance with specified pool capacity parameters.
+            /// Constructs a Pool instance with specified pool capacity parameters.
             /// </summary>
             /// <param name="minCapacity">Minimum pool capacity.</param>
             /// <param name="maxCapacity">Maximum pool capacity.</param>
@@ -141,12 +141,12 @@ namespace LorvoNo.Infrastructure.Utils.Tests
             /// <summary>
             /// Performs integrity check of the pooled object and returns true if the object is valid.
             /// </summary>
-            /// <param name="start">Pooled object being validated.</param>
+            /// <param name="item">Pooled object being validated.</param>
             /// <returns>True if the object is valid.</returns>
-            protected override bool Validate(DateTime start)
+            protected override bool Validate(DateTime item)
             {
                 // Every object but Invalid passes the check.
-                return start != Invalid;
+                return item != Invalid;
             }
         }
     }
