@@ -8,8 +8,8 @@ internal sealed class ExcelRegionParser : TemplateRegionParser<_Worksheet, Range
 {
 	private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-	protected override ReportBlock<_Worksheet, Range> CreateParsedTemplateRegion(TemplateSheet<_Worksheet, Range> list, string templateText, int? headerRow, int row) {
-		return new WorksheetRegion(list, templateText, headerRow, row);
+	protected override ReportBlock<_Worksheet, Range> CreateParsedTemplateRegion(TemplateSheet<_Worksheet, Range> sheet, string templateText, int? headerRow, int row) {
+		return new WorksheetRegion(sheet, templateText, headerRow, row);
 	}
 
 	/// <summary>

@@ -9,14 +9,14 @@ using LorvoNo.MonoReport.Processing;
 /// </summary>
 internal abstract class TemplateRegionParser<TSpreadsheet, TRange> where TRange : class
 {
-	protected abstract ReportBlock<TSpreadsheet, TRange> CreateParsedTemplateRegion(TemplateSheet<TSpreadsheet, TRange> list, string templateText, int? headerRow, int row);
+	protected abstract ReportBlock<TSpreadsheet, TRange> CreateParsedTemplateRegion(TemplateSheet<TSpreadsheet, TRange> sheet, string templateText, int? headerRow, int row);
 	protected abstract void CopyCrossColumnAndReplacePatterns(int index, ReportBlock<TSpreadsheet, TRange> region);
 
 	/// <summary>
 	/// Scans column by column; adjacent columns with the same first tag text extend one block, and
 	/// an untagged column ends the current run.
 	/// </summary>
-	internal ReportBlock<TSpreadsheet, TRange>[] ParseColumnRegions(TemplateSheet<TSpreadsheet, TRange> list, object[,] templateTexts) {
+	internal ReportBlock<TSpreadsheet, TRange>[] ParseColumnRegions(TemplateSheet<TSpreadsheet, TRange> sheet, object[,] templateTexts) {
 		List<ReportBlock<TSpreadsheet, TRange>> result = new List<ReportBlock<TSpreadsheet, TRange>>();
 
 		if (templateTexts != null && templateTexts.Rank == 2) {
@@ -41,7 +41,7 @@ internal abstract class TemplateRegionParser<TSpreadsheet, TRange> where TRange 
 					current = null;
 				} else {
 					if (current == null || current.GetName() != templateText) {
-						result.Add(current = CreateParsedTemplateRegion(list, templateText, headerRow, column));
+						result.Add(current = CreateParsedTemplateRegion(sheet, templateText, headerRow, column));
 					} else {
 						current.SetEndRow(column);
 					}
@@ -55,7 +55,7 @@ internal abstract class TemplateRegionParser<TSpreadsheet, TRange> where TRange 
 	/// Scans row by row like ParseColumnRegions, but each block also keeps child blocks keyed by
 	/// header row, so rows sharing a header row key are grouped.
 	/// </summary>
-	internal ReportBlock<TSpreadsheet, TRange>[] ParseRowRegions(TemplateSheet<TSpreadsheet, TRange> list, object[,] templateTexts) {
+	internal ReportBlock<TSpreadsheet, TRange>[] ParseRowRegions(TemplateSheet<TSpreadsheet, TRange> sheet, object[,] templateTexts) {
 		List<ReportBlock<TSpreadsheet, TRange>> result = new List<ReportBlock<TSpreadsheet, TRange>>();
 
 		if (templateTexts != null && templateTexts.Rank == 2) {
@@ -80,10 +80,10 @@ internal abstract class TemplateRegionParser<TSpreadsheet, TRange> where TRange 
 					ReportBlock<TSpreadsheet, TRange> next = null;
 
 					if (current == null || current.GetName() != templateText) {
-						result.Add(current = CreateParsedTemplateRegion(list, templateText, headerRow, row));
+						result.Add(current = CreateParsedTemplateRegion(sheet, templateText, headerRow, row));
 						// A new block starts with one child covering its first row, so
 						// GetChildren() is never empty when a later row reads the last child.
-						current.GetChildren().Add(next = CreateParsedTemplateRegion(list, templateText, headerRow, row));
+						current.GetChildren().Add(next = CreateParsedTemplateRegion(sheet, templateText, headerRow, row));
 					} else {
 						current.SetEndRow(row);
 						ReportBlock<TSpreadsheet, TRange> lastCrossRegion = current.GetChildren()[current.GetChildren().Count - 1];
@@ -92,7 +92,7 @@ internal abstract class TemplateRegionParser<TSpreadsheet, TRange> where TRange 
 							next = lastCrossRegion;
 						} else {
 							bool found = false;
-							ReportBlock<TSpreadsheet, TRange> newCrossRegion = CreateParsedTemplateRegion(list, templateText, headerRow, row);
+							ReportBlock<TSpreadsheet, TRange> newCrossRegion = CreateParsedTemplateRegion(sheet, templateText, headerRow, row);
 							// A key above the last child's key nests the new block under that
 							// child rather than under the current block.
 							if (lastCrossRegion.GetKey() < newCrossRegion.GetKey()) {
@@ -158,11 +158,11 @@ internal abstract class TemplateRegionParser<TSpreadsheet, TRange> where TRange 
 		return true;
 	}
 
-	protected void BindTableFields(TemplateSheet<TSpreadsheet, TRange> list, ProcessingOptions options) {
+	protected void BindTableFields(TemplateSheet<TSpreadsheet, TRange> sheet, ProcessingOptions options) {
 		int index;
 
-		if (list.GetColumnRegions() != null) {
-			foreach (ReportBlock<TSpreadsheet, TRange> region in list.GetColumnRegions()) {
+		if (sheet.GetColumnRegions() != null) {
+			foreach (ReportBlock<TSpreadsheet, TRange> region in sheet.GetColumnRegions()) {
 				// Only column blocks with a range and a Columns index contribute field names.
 				if (region.GetFullRegion() == null || !region.TryGetRowIndex(ReferenceKind.Columns, out index)) continue;
 				object[,] values = region.GetFullRegion().GetValues();
@@ -186,34 +186,34 @@ internal abstract class TemplateRegionParser<TSpreadsheet, TRange> where TRange 
 	/// Must run after BindTableFields, because the collapsed table is built from the field names
 	/// bound there.
 	/// </summary>
-	protected void ExpandTemplateRegions(TemplateSheet<TSpreadsheet, TRange> list, ProcessingOptions options) {
-		if (options.Data == null || list.GetColumnRegions() == null || list.GetColumnRegions().Length == 0)
+	protected void ExpandTemplateRegions(TemplateSheet<TSpreadsheet, TRange> sheet, ProcessingOptions options) {
+		if (options.Data == null || sheet.GetColumnRegions() == null || sheet.GetColumnRegions().Length == 0)
 			return;
 
-		foreach (ReportBlock<TSpreadsheet, TRange> region in list.GetColumnRegions()) {
+		foreach (ReportBlock<TSpreadsheet, TRange> region in sheet.GetColumnRegions()) {
 			int index;
 			if (region.TryGetRowIndex(ReferenceKind.Columns, out index) && index >= 0 && index < options.Data.Tables.Count) {
 				DataTable dataTable = options.GetTableBindings().GetOrCreate(index).GetTable();
 				// A table already collapsed for this index is reused, so each source table is
 				// collapsed at most once.
 				if (dataTable != null) {
-					list.SetColumnCount(options.GetTableBindings().GetOrCreate(index).GetRowCount());
+					sheet.SetColumnCount(options.GetTableBindings().GetOrCreate(index).GetRowCount());
 					continue;
 				}
 				int rowCount;
 				if (DataTableUtil.TryCollapseRowGroups(options.Data.Tables[index], options.GetTableBindings().GetOrCreate(index).GetNames(), out dataTable, out rowCount)) {
 					options.GetTableBindings().GetOrCreate(index).SetTable(dataTable);
 					options.GetTableBindings().GetOrCreate(index).SetRowCount(rowCount);
-					list.SetColumnCount(rowCount);
+					sheet.SetColumnCount(rowCount);
 				}
 			}
 		}
 
-		foreach (ReportBlock<TSpreadsheet, TRange> region in list.GetColumnRegions()) {
+		foreach (ReportBlock<TSpreadsheet, TRange> region in sheet.GetColumnRegions()) {
 			// The offset grows by one span per extra copy; for a span of 3 and 4 records it grows
 			// by 3 * (4 - 1) = 9. With zero records the offset is left as is.
-			list.SetColumnOffset(list.GetColumnOffset() + region.GetTotalSpan() * Math.Max(0, list.GetColumnCount() - 1));
-			for (int i = 0; i < list.GetColumnCount(); i++)
+			sheet.SetColumnOffset(sheet.GetColumnOffset() + region.GetTotalSpan() * Math.Max(0, sheet.GetColumnCount() - 1));
+			for (int i = 0; i < sheet.GetColumnCount(); i++)
 				CopyCrossColumnAndReplacePatterns(i, region);
 			// After the copies are made the template columns are deleted.
 			region.GetFullRegion().DeleteColumns();
