@@ -50,9 +50,9 @@ abstract class ReportProcessor<TTable, TItem>
 			this.RefreshSegments(sheet);
 		}
 
-		foreach (ReportBlock<TTable, TItem> t in sheet.GetRowRegions())
+		foreach (ReportBlock<TTable, TItem> block in sheet.GetRowRegions())
 		{
-			using (DataSourceBinding dataSource = this.GetOptions().CreateDataSource<TTable, TItem>(t))
+			using (DataSourceBinding dataSource = this.GetOptions().CreateDataSource<TTable, TItem>(block))
 			{
 				if (dataSource == null)
 				{
@@ -89,7 +89,7 @@ abstract class ReportProcessor<TTable, TItem>
 					}
 
 					currentScope = currentScope
-						?? t.InsertCopyForKey(dataSource.Current.GetStartRow());
+						?? block.InsertCopyForKey(dataSource.Current.GetStartRow());
 					if (currentScope == null)
 					{
 						continue;
@@ -112,9 +112,9 @@ abstract class ReportProcessor<TTable, TItem>
 			}
 		}
 
-		foreach (var table in sheet.GetRowRegions())
+		foreach (var block in sheet.GetRowRegions())
 		{
-			foreach (var child in table.GetChildren())
+			foreach (var child in block.GetChildren())
 			{
 				// Only the templates' own rows are removed; their children were already cleared
 				// with the scopes.
@@ -130,9 +130,9 @@ abstract class ReportProcessor<TTable, TItem>
 	{
 		if (sheet.GetRowRegions() == null) return;
 
-		foreach (var table in sheet.GetRowRegions())
+		foreach (var block in sheet.GetRowRegions())
 		{
-			foreach (var child in table.GetChildren())
+			foreach (var child in block.GetChildren())
 			{
 				child.Refresh();
 			}
